@@ -1,0 +1,21 @@
+public enum ArmorUpgradeType
+{
+    None,
+    Damage,
+    Health,
+    Energy,
+    AttackSpeed,
+    ImpactRadius,
+    Knockback,
+    Defense,
+    SkillPower,
+    AttackRange,
+    CritChance,
+    CritDamage,
+    MovementSpeed,
+    Dash,
+    Shotgun, 
+    Bazooka,
+    Flamethrower,
+    Uzi
+}

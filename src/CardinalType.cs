@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum CardinalType
+{
+    None,
+    South,
+    North,
+    West,
+    East
+}

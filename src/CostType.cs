@@ -1,0 +1,6 @@
+public enum CostType
+{
+    low,
+    medium,
+    high
+}

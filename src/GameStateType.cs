@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum GameStateType
+{
+    inGame, 
+    inDialog,
+    inMenu,
+    inCinematic,
+    inPause,
+    inTutorial,
+    inDeath
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class IInteractible : MonoBehaviour
+{
+    public abstract void ActiveAction();
+}

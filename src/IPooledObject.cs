@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IPooledObject
+{
+    void OnObjectSpawn();
+    void OnObjectDestroy();
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace LevelGeneration
+{
+    public class RoomSymbol : MonoBehaviour
+    {
+        public char symbol;
+        public GameObject prefab;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum PetType
+{
+    Cherry,
+    Blueberry,
+    Banana,
+    Apple
+}

@@ -1,0 +1,10 @@
+public enum PetUpgradeType
+{
+    None,
+    Health,
+    Damage,
+    AttackSpeed,
+    Defense,
+    Energy,
+    SkillPower
+}

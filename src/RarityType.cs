@@ -1,0 +1,8 @@
+public enum RarityType
+{
+    None,
+    Normal,
+    Epic,
+    Legendary,
+    Pack
+}

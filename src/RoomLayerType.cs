@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum RoomLayerType
+{
+    Static,
+    Wave,
+    Reward
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum RoomType
+{
+    None,
+    Initial,
+    Final,
+    Shop,
+    Treasure,
+    Event
+}

@@ -1,0 +1,6 @@
+public enum SceneryType
+{
+    None,
+    Ground,
+    Wall
+}

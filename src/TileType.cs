@@ -1,0 +1,25 @@
+public enum TileType
+{
+    Ground,
+    Wall,
+    Peachass,
+    Pepicat,
+    GhostPepicat,
+    Kurito,
+    Berripop,
+    BerrypopMutant,
+    Vamps,
+    Cogluko,
+    BigPeachass,
+    PeachassTree,
+    FireColumn,
+    GroundTrap,
+    Chest,
+    WeaponRandom,
+    PowerRandom,
+    RuinA,
+    RuinB,
+    RuinC,
+    RuinD,
+    ChestFree
+}

@@ -1,0 +1,8 @@
+public enum WeaponType
+{
+    Revolver,
+    Shotgun,
+    Bazooka,
+    Flamethrower,
+    Uzi
+}

@@ -1,0 +1,14 @@
+public enum WeaponUpgradeType
+{
+    None,
+    Damage,
+    MovementSpeed,
+    AttackSpeed,
+    Defense,
+    SkillPower,
+    AttackRange,
+    ImpactRadius,
+    CritChance,
+    CritDamage,
+    Knockback
+}
