@@ -91,10 +91,10 @@ public class EnemyCharacter : Character
             if (Time.realtimeSinceStartup >= bleedingTime)
             {
                 isBleeding = false;
+                DoDamage(bleedingDamage, true);
                 bleedingDamage = 0;
                 isInfectious = false;
                 bleedingCurrTick = 0;
-                DoDamage(bleedingDamage, true);
 
                 poisonStateFx.SetActive(false);
                 burnedStateFx.SetActive(false);

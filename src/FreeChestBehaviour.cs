@@ -56,7 +56,7 @@ public class FreeChestBehaviour : IInteractible
             int value2 = (GameController.Instance.player.plCharacter.level * Random.Range(1, 5)) / 3;
             for (int i = 0; i < value2; i++)
             {
-                PickupEyecoin lt = ObjectPooler.Instance.SpawnFromPool("EyecoinContainerPremium", new Vector3(transform.position.x, GameController.Instance.player.transform.position.y, transform.position.z), transform.rotation).GetComponent<PickupEyecoin>();
+                PickupEyecoinPremium lt = ObjectPooler.Instance.SpawnFromPool("EyecoinContainerPremium", new Vector3(transform.position.x, GameController.Instance.player.transform.position.y, transform.position.z), transform.rotation).GetComponent<PickupEyecoinPremium>();
                 lt.value = 1;
                 lt.OnObjectSpawn();
             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using RDG;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 

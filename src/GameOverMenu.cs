@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using System.Linq;
-using RDG;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 

@@ -61,7 +61,7 @@ public class ICPowerModifier : MonoBehaviour
             target.button.IdleSprite = target.button.BusySprite = empty;
         }				
 
-        if (GameController.Instance.currentGameState != GameController.GameState.InGame)
+        if (GameController.Instance.currentGameState != GameStateType.inGame)
         {
             target.enabled = false;
         }

@@ -67,7 +67,7 @@ public class ICWeaponModifier : MonoBehaviour
             target.button.IdleSprite = target.button.BusySprite = empty;
         }
 
-        if (GameController.Instance.currentGameState != GameController.GameState.InGame)
+        if (GameController.Instance.currentGameState != GameStateType.inGame)
         {
             target.enabled = false;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -87,7 +88,7 @@ public class RoomControllerUI : MonoBehaviour {
                 exportText += newRoom;
             }
         }
-        Debug.Log(count + " rooms from old format");
+        Debug.Log(count + " rooms from old format" + Environment.NewLine + exportText);
     }
 
     private string ExportRoom(string[] room, int hardLvl) {
@@ -324,7 +325,7 @@ public class RoomControllerUI : MonoBehaviour {
             // Create New, replace currRoomSelected
             GameObject newRoomUI = Instantiate(roomUIPrefab.gameObject, myRoomsGrid.transform);
             RoomUI roomUI = newRoomUI.GetComponent<RoomUI>();
-            roomUI.roomId = roomUIList.Count;
+            roomUI.roomId = roomUIList.Count > 0 ? roomUIList[roomUIList.Count - 1].roomId + 1 : 0;
             roomUI.myRoom = newRoom;
             roomUI.roomControllerUI = this;
             roomUI.UpdateState();
@@ -337,6 +338,11 @@ public class RoomControllerUI : MonoBehaviour {
     }
 
     private void SaveAssetRoom() {
+        string roomsText = string.Empty;
+        foreach (RoomUI roomUI in roomUIList) {
+            roomsText += roomUI.myRoom.GetRawString();
+        }
+        File.WriteAllText(Application.dataPath + "/Resources/Rooms/RoomsV2.txt", roomsText);
     }
 
     // ROOM LIST

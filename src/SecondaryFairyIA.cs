@@ -194,7 +194,7 @@ public class SecondaryFairyIA : MonoBehaviour
             o.SetActive(false);
         }
 
-        if (pet == PetType.Normal)
+        if (pet == PetType.Cherry)
         {
             this.Cherry.SetActive(true);
         }
@@ -229,7 +229,7 @@ public class SecondaryFairyIA : MonoBehaviour
                 switch (selectedPet.nameKey)
                 {
                     case "petParrot": {
-                            if (pet == PetType.Normal)
+                            if (pet == PetType.Cherry)
                             {
                                 this.ParrotSkinRed.SetActive(true);
                             }
@@ -249,7 +249,7 @@ public class SecondaryFairyIA : MonoBehaviour
                         break;
                     case "petPlant":
                         {
-                            if (pet == PetType.Normal)
+                            if (pet == PetType.Cherry)
                             {
                                 this.PlantSkinRed.SetActive(true);
                             }
@@ -269,7 +269,7 @@ public class SecondaryFairyIA : MonoBehaviour
                         break;
                     case "petEye":
                         {
-                            if (pet == PetType.Normal)
+                            if (pet == PetType.Cherry)
                             {
                                 this.EyeSkinRed.SetActive(true);
                             }

@@ -21,6 +21,7 @@ public class SkinUpgradeHud : MonoBehaviour
     [Space]
     public int hourToShop;
     public TextMeshProUGUI shopText;
+    private string shopTextTemplate;
     public Transform shopContent;
     public SkinShopElement skinShopElementPrefab;
     [Space]
@@ -304,7 +305,8 @@ public class SkinUpgradeHud : MonoBehaviour
             }
         }
 
-        shopText.text = shopText.text.Replace("%time%", s);
+        if (shopTextTemplate == null) shopTextTemplate = shopText.text;
+        shopText.text = shopTextTemplate.Replace("%time%", s);
 
         LoadShopContent(skinList);
     }

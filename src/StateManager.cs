@@ -47,7 +47,7 @@ public class StateManager : MonoBehaviour
         if (Time.timeScale <= float.Epsilon)
             return;
 
-        if (GameController.Instance.currentGameState != GameManagerState.Gameplay) {
+        if (GameController.Instance.currentGameState != GameStateType.inGame) {
             return;
         }
 
@@ -78,7 +78,7 @@ public class StateManager : MonoBehaviour
     }
 
     public void DoPower() {
-        if (GameController.Instance.currentGameState != GameManagerState.Gameplay) {
+        if (GameController.Instance.currentGameState != GameStateType.inGame) {
             return;
         }
         if (plManager.plCharacter.currPower != null && canActions) {

@@ -1,5 +1,0 @@
-public enum HitType
-{
-    commonBullet,
-    contact
-}

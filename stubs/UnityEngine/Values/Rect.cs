@@ -1,0 +1,22 @@
+// Stand-in for the Unity engine (UnityEngine): Rect, a 2D rectangle.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Rect
+    {
+        internal float x;
+        internal float y;
+        internal float width;
+        internal float height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+    }
+}
