@@ -72,7 +72,7 @@ public static class Scenes
         settings.qualityHigh = UI<Image>("QualityHigh", canvas.transform);
         settings.langEn = UI<Image>("LangEn", canvas.transform);
         settings.LeftButtons = UI<RectTransform>("SettingsLeft", canvas.transform);
-        settings.RightButton = UI<RectTransform>("SettingsRight", canvas.transform);
+        settings.RightButton = UI<Button>("SettingsRight", canvas.transform).GetComponent<RectTransform>();
         settings.deleteBlock = UI<Image>("DeleteBlock", canvas.transform);
         settings.deleteBlock.gameObject.SetActive(false);
         settings.confirmDelete = UI<Image>("ConfirmDelete", settings.deleteBlock.transform);

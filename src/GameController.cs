@@ -87,7 +87,11 @@ public class GameController : MonoBehaviour
         hudManager.playerHud.ChangeEyecoinsPremium();
         hudManager.playerHud.ChangeKeys();
 
-        plCharacter.SetWeapon(ItemDatabaseController.Instance.GetWeaponFromId(saveData.weaponId));
+        IWeapon weapon = ItemDatabaseController.Instance.GetWeaponFromId(saveData.weaponId);
+        if (weapon != null)
+        {
+            plCharacter.SetWeapon(weapon);
+        }
         IPower power = ItemDatabaseController.Instance.GetPowerFromId(saveData.powerId);
         if (power != null)
         {

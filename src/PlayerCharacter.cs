@@ -175,34 +175,31 @@ public class PlayerCharacter : Character
 
     public void SetWeapon(IWeapon weapon)
     {
-        if (currWeapon != null)
-        {
-            currWeapon.gameObject.SetActive(false);
-        }
-
         currWeapon = weapon;
-
-        if (currWeapon != null)
-        {
-            currWeapon.gameObject.SetActive(true);
-        }
+        ShowOnly(ItemType.weapon, weapon);
     }
 
     public void SetPower(IPower power)
     {
-        UnsetPower();
         currPower = power;
-        currPower.gameObject.SetActive(true);
+        ShowOnly(ItemType.power, power);
     }
 
     public void UnsetPower()
     {
-        if (currPower != null)
-        {
-            currPower.gameObject.SetActive(false);
-        }
+        SetPower(null);
+    }
 
-        currPower = null;
+    // Only the current weapon (or power) of the database is active
+    private void ShowOnly(ItemType type, IItem current)
+    {
+        foreach (IItem item in ItemDatabaseController.Instance.items)
+        {
+            if (item.type == type)
+            {
+                item.gameObject.SetActive(item == current);
+            }
+        }
     }
 
     public void SetItem(IItem item)

@@ -151,7 +151,7 @@ public static class World
     {
         ObjectPooler pooler = Make<ObjectPooler>("ObjectPooler");
         foreach (string tag in new[] { "FloatText", "EnemyFloatText", "HealthFloatText", "GeneralFloatText" })
-            Pool(pooler, tag, Prefab<InGameFloatText>(tag).gameObject);
+            Pool(pooler, tag, Prefab<InGameFloatText>(tag).gameObject.AddComponent<CanvasGroup>().gameObject);
         Pool(pooler, "EyecoinContainer", Pickup<PickupEyecoin>("EyecoinContainer"));
         Pool(pooler, "EyecoinContainerPremium", Pickup<PickupEyecoinPremium>("EyecoinContainerPremium"));
         Pool(pooler, "Key", Pickup<PickupKey>("Key"));
@@ -205,6 +205,8 @@ public static class World
             Wire(go.AddComponent<SkinPlayer>());
             FairyIA pet = Make<FairyIA>("Pet");
             pet.gameObject.AddComponent<Rigidbody>();
+            pet.secondaryPetAI = Make<SecondaryFairyIA>("SecondPet");
+            pet.secondaryPetAI.gameObject.AddComponent<Rigidbody>();
             character.myPetIA = pet;
             level.player = player;
             level.character = character;
