@@ -45,7 +45,7 @@ public class SillyChaseAI : BaseAI
         {
             stuckedByHit = true;
             currStuckedByHitTime = 0;
-            myChar.DoDamage(myChar.currentHP); //Kill zombie if collide with player
+            myChar.DoDamage(myChar.currentHP, true); //Kill zombie if collide with player
         }
         base.OnCollisionEnter(collision);
     }
