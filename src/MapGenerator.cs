@@ -96,7 +96,7 @@ public class MapGenerator : MonoBehaviour {
         if (minFinalDistance <= roomsOrdered[0].depth) {
             bool created = false;
             int i = 0;
-            while (!created && i < roomsOrdered.Count) {
+            while (!created && i < roomsOrdered.Count && roomsOrdered[i].depth >= minFinalDistance) {
                 RoomData finalBaseRoom = roomsOrdered[i];
 
                 //variable final room size

@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", saveDir);
         Host.Reset();
+        UnityEngine.Random.InitState(1);
         typeof(Purchaser).GetField("m_StoreController", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
     }
 
@@ -136,7 +137,7 @@ public static class World
             upgrades.weaponUpgrades.Add(new WeaponUpgrade { nameKey = "wp" + type + "Damage", descriptionKey = "wpDesc", upgradeType = WeaponUpgradeType.Damage, type = type, maxLevel = 3 });
         foreach (PetType type in Enum.GetValues(typeof(PetType)))
         {
-            upgrades.petUpgrades.Add(new PetUpgrade { nameKey = "pet" + type, type = type, isPet = true, maxLevel = 1 });
+            upgrades.petUpgrades.Add(new PetUpgrade { nameKey = "pet" + type, descriptionKey = "petDesc", type = type, isPet = true, maxLevel = 1 });
             upgrades.petUpgrades.Add(new PetUpgrade { nameKey = "pet" + type + "Defense", descriptionKey = "petDesc", upgradeType = PetUpgradeType.Defense, type = type, maxLevel = 3 });
         }
         string[] defaults = { "Basic Head", "Basic Body", "petNormal", "revolverNormal", "shotgunNormal", "bazookaNormal", "flamethrowerNormal", "uziNormal" };
@@ -182,6 +183,7 @@ public static class World
             level.controller = Scenes.Controller();
             CameraManager camera = Make<CameraManager>("CameraRig");
             level.controller.cameraManager = camera;
+            camera.rainFX.SetActive(false);
             level.controller.mainCamera.transform.SetParent(camera.transform);
             level.hud = Hud();
             level.upgrades = Upgrades();

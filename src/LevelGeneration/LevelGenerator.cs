@@ -141,7 +141,7 @@ namespace LevelGeneration
                 bool finalCreated = false;
                 int i = 0;
 
-                while (!finalCreated && i < orderedList.Count)
+                while (!finalCreated && i < orderedList.Count && orderedList[i].depth >= MIN_DISTANCE_TO_FINAL)
                 {
                     SchematicRoom baseRoom = orderedList[i];
                     if (CreateRoom(baseRoom, maxWidth, maxWidth, maxHeight, maxHeight))
