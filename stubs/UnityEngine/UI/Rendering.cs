@@ -76,10 +76,6 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        // For the Stitcher stand-in: bones matched by name.
-        internal Transform[] bones = new Transform[0];
-        internal Transform rootBone;
-
         public Mesh sharedMesh { get; set; }
     }
 
