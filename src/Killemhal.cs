@@ -111,6 +111,7 @@ public class Killemhal : IInteractible
                             (UpgradesManager.Instance .CalculateTreeValue(
                                         UpgradesManager.Instance.GetTreeUpgradeByType(TreeUpgradeType.FriendPrice))) / 100);
             GameController.Instance.player.plCharacter.AddEyecoins(-price);
+            startingGame = true;
             GameController.Instance.hudManager.dialogManager.StartDialogue(endDialogue, gameObject);
             myInfo.FadeOut();
         }
@@ -119,13 +120,13 @@ public class Killemhal : IInteractible
     public void DialogueEnded()
     {
 
-        if (GameController.Instance.persistenceController.saveData.tutorialCompleted == false)
+        if (!startingGame && GameController.Instance.persistenceController.saveData.tutorialCompleted == false)
         {
             GameController.Instance.persistenceController.saveData.tutorialCompleted = true;
             GameController.Instance.SaveData();
             return;
         }
-        else if (GameController.Instance.persistenceController.saveData.tutorialKeyCompleted == false
+        else if (!startingGame && GameController.Instance.persistenceController.saveData.tutorialKeyCompleted == false
                 && GameController.Instance.player.plCharacter.currKeys > 0)
         {
             GameController.Instance.persistenceController.saveData.tutorialKeyCompleted = true;

@@ -133,6 +133,7 @@ public class PersonalUpgradeHud : MonoBehaviour
         }
 
         UpdateUpgradesStates();
+        selectedUpgrade.buyReady = false;
         SetCurrentUpgrade(selectedUpgrade);
     }
 

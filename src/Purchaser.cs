@@ -9,8 +9,8 @@ public class Purchaser : MonoBehaviour, IStoreListener
     static IStoreController m_StoreController;
     static IExtensionProvider m_StoreExtensionProvider;
 
-    private SkinShopSpecialWindow currConsumableShopWindows;
-    private SkinShopWindow currNonConsumableShopWindows;
+    private static SkinShopSpecialWindow currConsumableShopWindows;
+    private static SkinShopWindow currNonConsumableShopWindows;
 
     void Start()
     {

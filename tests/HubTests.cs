@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -50,6 +51,7 @@ public class HubTests : GameTest
         EndDialogue(level);
         Assert.True(Load().tutorialCompleted);
 
+        level.character.currKeys = 1;
         killemhal.ActiveAction();
         Host.Run(1.5f);
         Assert.Equal("I will open the portal for 160 eyecoins. Shall we go?", level.hud.dialogManager.dialogueText.text);
@@ -101,24 +103,32 @@ public class HubTests : GameTest
     {
         SkinUpgradeHud skins = null;
         SkinShopEyecoinElement coins = null, keys = null;
-        Level level = World.Level(() =>
+        Level level = null;
+        SkinShopElement element = null;
+        SkinData skin = null;
+        // Two hub visits: the store answers the second visit's windows
+        for (int visit = 0; visit < 2; visit++)
         {
-            skins = Hub();
-            coins = Offer("500_eyecoins", 500, true);
-            keys = Offer("3_keys", 3, false);
-        });
-        Host.Step();
-        skins.OpenShop();
-        Host.Step();
-        SkinShopElement element = skins.shopContent.GetComponentsInChildren<SkinShopElement>()[0];
-        Assert.Equal(6, Keys(skins).Length);
-        Assert.Equal(Keys(skins), LoadSkins().shopSkins.Select(s => s.id));
+            SceneManager.LoadScene("Hell");
+            level = World.Level(() =>
+            {
+                skins = Hub();
+                coins = Offer("500_eyecoins", 500, true);
+                keys = Offer("3_keys", 3, false);
+            });
+            Host.Step();
+            skins.OpenShop();
+            Host.Step();
+            element = skins.shopContent.GetComponentsInChildren<SkinShopElement>()[0];
+            Assert.Equal(6, Keys(skins).Length);
+            Assert.Equal(Keys(skins), LoadSkins().shopSkins.Select(s => s.id));
 
-        SkinData skin = level.upgrades.GetSkinByKey(element.skinKey);
-        element.OnClick();
-        skins.skinWindowManager.OnYesBtnClick();
-        Assert.True(skin.blocked);
-        Assert.StartsWith("OnPurchaseFailed", skins.skinWindowManager.scrollPanelText.text);
+            skin = level.upgrades.GetSkinByKey(element.skinKey);
+            element.OnClick();
+            skins.skinWindowManager.OnYesBtnClick();
+            Assert.True(skin.blocked);
+            Assert.StartsWith("OnPurchaseFailed", skins.skinWindowManager.scrollPanelText.text);
+        }
 
         Billing.Approve();
         element.OnClick();

@@ -76,7 +76,7 @@ public class UpgradeTests : GameTest
         PersonalShop lola = null;
         Level level = Hub(hub => lola = Lola(hub));
         Host.Step();
-        level.character.currEyecoins = 130;
+        level.character.currEyecoins = 500;
         Talk(level, lola);
         PersonalUpgradeHud shop = HellgateHud.Instance.personalUpgrades;
         Assert.True(shop.mainPanel.activeSelf);
@@ -84,11 +84,16 @@ public class UpgradeTests : GameTest
 
         // On desktop, choosing the selected block again buys it
         shop.treeUpgradesUI[0].SetCurrentUpgrade();
-        Assert.Equal(30, level.character.currEyecoins);
+        Assert.Equal(400, level.character.currEyecoins);
         Assert.Equal(110, level.character.maxHP);
         Assert.Equal("1/5", shop.treeUpgradesUI[0].amountText.text);
         Assert.Equal("150", shop.infoPanel.priceText.text);
         Assert.Equal(1, Autosave().upgrades.Single(u => u.id == "Health").lvl);
+
+        // The Buy button buys once
+        shop.BuySelectedUpgrade();
+        Assert.Equal(250, level.character.currEyecoins);
+        Assert.Equal("2/5", shop.treeUpgradesUI[0].amountText.text);
         shop.CloseShop();
         Assert.False(shop.mainPanel.activeSelf);
         Assert.Equal(GameStateType.inGame, level.controller.currentGameState);
