@@ -281,6 +281,7 @@ public class HubTests : GameTest
     {
         Save(d => d.weaponId = 1);
         TutorialController tutorial = null;
+        TutorialTrigger[] triggers = new TutorialTrigger[3];
         Level level = World.Level(() =>
         {
             Items();
@@ -293,26 +294,35 @@ public class HubTests : GameTest
             tutorial.enemiesGroupInitial = new[] { Enemy<SillyChaseDistanceAI>("Melee") };
             tutorial.enemiesGroupPower = new[] { Enemy<StaticDistanceAI>("Shooter") };
             tutorial.enemiesGroupFinal = new[] { Host.UI("FinalWave") };
+            for (int i = 0; i < 3; i++)
+            {
+                triggers[i] = World.Make<TutorialTrigger>("TutorialTrigger" + i);
+                triggers[i].tutorial = tutorial;
+            }
         });
+        Collider player = level.player.GetComponent<Collider>();
         Host.Step();
         Assert.False(tutorial.enemiesGroupPower[0].gameObject.activeSelf);
         EndDialogue(level);
-        tutorial.NextStep();
+        Host.Send(triggers[0].gameObject, "OnTriggerEnter", player);
         EndDialogue(level);
         Assert.True(tutorial.Room0Door.activeSelf && level.player.states.canActions);
         Assert.Equal(2f, tutorial.enemiesGroupInitial[0].speed);
+        Host.Send(triggers[0].gameObject, "OnTriggerEnter", player);
+        Host.Step();
+        Assert.Equal(GameStateType.inGame, level.controller.currentGameState);
 
         Kill(tutorial.enemiesGroupInitial);
         Assert.Equal("Well done", level.hud.dialogManager.dialogueText.text);
         EndDialogue(level);
         Assert.True(tutorial.eyecoinPathRoom2.activeSelf && !tutorial.Room0Door.activeSelf);
-        tutorial.NextStep();
+        Host.Send(triggers[1].gameObject, "OnTriggerEnter", player);
         EndDialogue(level);
         Assert.True(tutorial.enemiesGroupPower[0].gameObject.activeSelf && tutorial.Room2Door.activeSelf);
 
         Kill(tutorial.enemiesGroupPower);
         Assert.False(tutorial.Room2Door.activeSelf);
-        tutorial.NextStep();
+        Host.Send(triggers[2].gameObject, "OnTriggerEnter", player);
         Assert.False(level.character.isTutorial);
         EndDialogue(level);
         Assert.True(level.character.isTutorial && tutorial.Room2Door.activeSelf);
