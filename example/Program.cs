@@ -13,7 +13,7 @@ public static class Scenes
     public static MainMenu mainMenu;
     public static MainMenuStartAnimation startAnimation;
 
-    // Every scene holds a GameController and the AudioManager (which keeps itself across scenes)
+    // Every scene holds a GameController and an AudioManager
     public static GameController Controller()
     {
         GameController controller = Add<GameController>("GameController");

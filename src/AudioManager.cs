@@ -10,14 +10,7 @@ public class AudioManager : MonoBehaviour
 
     void Awake()
     {
-        if (instance != null && instance != this)
-        {
-            Destroy(this.gameObject);
-            return;
-        }
-
         instance = this;
-        DontDestroyOnLoad(this.gameObject);
     }
 
     public void Play(string name)

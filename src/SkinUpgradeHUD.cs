@@ -21,7 +21,6 @@ public class SkinUpgradeHud : MonoBehaviour
     [Space]
     public int hourToShop;
     public TextMeshProUGUI shopText;
-    private string shopTextTemplate;
     public Transform shopContent;
     public SkinShopElement skinShopElementPrefab;
     [Space]
@@ -31,6 +30,7 @@ public class SkinUpgradeHud : MonoBehaviour
     public Button firstKeyElement;
 
     private List<SkinShopElement> skinShopElements = new List<SkinShopElement>();
+    private string shopTextTemplate;
     [Space]
     public List<SkinShopTab> shopTabList = new List<SkinShopTab>();
     public List<GameObject> shopPanelList = new List<GameObject>();
@@ -305,7 +305,10 @@ public class SkinUpgradeHud : MonoBehaviour
             }
         }
 
-        if (shopTextTemplate == null) shopTextTemplate = shopText.text;
+        if (shopTextTemplate == null)
+        {
+            shopTextTemplate = shopText.text;
+        }
         shopText.text = shopTextTemplate.Replace("%time%", s);
 
         LoadShopContent(skinList);

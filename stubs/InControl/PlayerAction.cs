@@ -7,14 +7,11 @@ namespace InControl
 {
     public class PlayerAction : OneAxisInputControl
     {
-        internal readonly string name;
-
         // Each binding is a set of control names (Host control names) that must all be held.
         readonly List<string[]> bindings = new List<string[]>();
 
         internal PlayerAction(string name)
         {
-            this.name = name;
         }
 
         public void AddDefaultBinding(InputControlType control)

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the internal object registry, message dispatch, lifecycle, Invoke, coroutines and Destroy.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -12,7 +11,7 @@ namespace UnityEngine
     {
         internal sealed class Messages
         {
-            internal MethodInfo Awake, OnEnable, OnDisable, Start, Update, FixedUpdate, LateUpdate, OnDestroy;
+            internal MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate;
         }
 
         sealed class Invocation
@@ -112,12 +111,10 @@ namespace UnityEngine
                 {
                     Awake = FindMessage(type, "Awake"),
                     OnEnable = FindMessage(type, "OnEnable"),
-                    OnDisable = FindMessage(type, "OnDisable"),
                     Start = FindMessage(type, "Start"),
                     Update = FindMessage(type, "Update"),
                     FixedUpdate = FindMessage(type, "FixedUpdate"),
                     LateUpdate = FindMessage(type, "LateUpdate"),
-                    OnDestroy = FindMessage(type, "OnDestroy"),
                 };
                 messageCache[type] = m;
             }
@@ -254,7 +251,7 @@ namespace UnityEngine
                 Enable(b);
         }
 
-        // The object went out of the running scene: OnDisable, and its coroutines stop.
+        // The object went out of the running scene: its coroutines stop.
         internal static void Sleep(MonoBehaviour b)
         {
             StopCoroutines(b);
@@ -271,10 +268,7 @@ namespace UnityEngine
 
         internal static void Disable(MonoBehaviour b)
         {
-            if (!b.running)
-                return;
             b.running = false;
-            Call(b, b.msgs.OnDisable);
         }
 
         // Runs a change to the hierarchy, then wakes or puts to sleep the behaviours it brought in or out of the running scene.
@@ -350,8 +344,7 @@ namespace UnityEngine
                 if (b.started || !CanRun(b))
                     continue;
                 b.started = true;
-                if (Call(b, b.msgs.Start) is IEnumerator routine)
-                    b.StartCoroutine(routine);
+                Call(b, b.msgs.Start);
             }
         }
 
@@ -412,29 +405,8 @@ namespace UnityEngine
         // Runs the coroutine up to its next yield.
         internal static void Advance(Coroutine co)
         {
-            co.waitFor = null;
-            while (!co.done)
-            {
-                if (co.stack.Count == 0)
-                {
-                    co.done = true;
-                    return;
-                }
-                IEnumerator top = co.stack.Peek();
-                if (!top.MoveNext())
-                {
-                    co.stack.Pop();
-                    continue;
-                }
-                object y = top.Current;
-                if (y is IEnumerator nested)
-                {
-                    co.stack.Push(nested);
-                    continue;
-                }
-                co.waitFor = y as Coroutine;
-                return;
-            }
+            if (!co.routine.MoveNext())
+                co.done = true;
         }
 
         internal static void CoroutinePhase()
@@ -448,7 +420,7 @@ namespace UnityEngine
                     co.done = true;
                     continue;
                 }
-                if (co.frame == frame || (co.waitFor != null && !co.waitFor.done))
+                if (co.frame == frame)
                     continue;
                 Advance(co);
             }
@@ -498,22 +470,6 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 List<GameObject> all = Subtree(go);
-                foreach (GameObject g in all)
-                {
-                    foreach (Component c in g.comps.ToArray())
-                    {
-                        if (c is MonoBehaviour mb)
-                            Disable(mb);
-                    }
-                }
-                foreach (GameObject g in all)
-                {
-                    foreach (Component c in g.comps.ToArray())
-                    {
-                        if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed)
-                            Call(mb, mb.msgs.OnDestroy);
-                    }
-                }
                 go.tr.Link(null);
                 foreach (GameObject g in all)
                 {
@@ -529,12 +485,6 @@ namespace UnityEngine
             }
             else if (obj is Component comp)
             {
-                if (comp is MonoBehaviour mb)
-                {
-                    Disable(mb);
-                    if (mb.awoken)
-                        Call(mb, mb.msgs.OnDestroy);
-                }
                 comp.destroyed = true;
                 comp.go.comps.Remove(comp);
             }

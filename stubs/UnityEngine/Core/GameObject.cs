@@ -11,7 +11,6 @@ namespace UnityEngine
         internal Transform tr;
         internal bool active = true;
         internal bool prefabRoot;
-        internal bool keepOnLoad;
 
         public GameObject() : this("New Game Object", false)
         {

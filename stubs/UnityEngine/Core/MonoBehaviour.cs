@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): MonoBehaviour (scripts: messages, Invoke, coroutines) and Coroutine.
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -55,16 +54,15 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal readonly IEnumerator routine;
         internal readonly long frame;
-        internal Coroutine waitFor;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
+            this.routine = routine;
             frame = Engine.frame;
-            stack.Push(routine);
         }
     }
 }

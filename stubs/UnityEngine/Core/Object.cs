@@ -52,21 +52,6 @@ namespace UnityEngine
             return Cloner.Instantiate(original, null, true, position, rotation);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject;
-            if (go == null && target is Component)
-                go = ((Component)target).go;
-            if (go == null)
-                return;
-            if (go.tr.parentT != null)
-            {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-                return;
-            }
-            go.keepOnLoad = true;
-        }
-
         internal virtual Object CloneRaw()
         {
             Object copy = (Object)MemberwiseClone();

@@ -90,7 +90,7 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        // Destroys the scene's objects (not DontDestroyOnLoad ones, not prefabs), then runs the builder.
+        // Destroys the scene's objects (not prefabs), then runs the builder.
         static void Load(string name)
         {
             loading = true;
@@ -98,7 +98,7 @@ namespace UnityEngine.SceneManagement
             {
                 foreach (GameObject go in Engine.objects.ToArray())
                 {
-                    if (!go.destroyed && go.tr.parentT == null && !go.prefabRoot && !go.keepOnLoad)
+                    if (!go.destroyed && go.tr.parentT == null && !go.prefabRoot)
                         Engine.DestroyNow(go);
                 }
                 Engine.Compact();

@@ -1,7 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): lights, renderers, materials, meshes, textures and sprites hold plain values; nothing is drawn.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Light : Behaviour
@@ -15,32 +12,16 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        internal Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        internal Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-        // The renderer whose own copy this is (Renderer.material).
-        internal Renderer owner;
-
         internal Material()
         {
         }
 
-        internal Material Copy()
-        {
-            Material copy = new Material();
-            copy.name = name;
-            copy.textures = new Dictionary<string, Texture>(textures);
-            copy.offsets = new Dictionary<string, Vector2>(offsets);
-            return copy;
-        }
-
         public void SetTexture(string name, Texture value)
         {
-            textures[name] = value;
         }
 
         public void SetTextureOffset(string name, Vector2 value)
         {
-            offsets[name] = value;
         }
     }
 
@@ -50,22 +31,9 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        // As Unity: reading material gives this renderer its own copy of a shared one (a prefab's, an Instantiate source's).
         public Material material
         {
-            get
-            {
-                if (assigned == null)
-                {
-                    assigned = new Material();
-                }
-                else if (assigned.owner != this)
-                {
-                    assigned = assigned.Copy();
-                }
-                assigned.owner = this;
-                return assigned;
-            }
+            get { return assigned ?? (assigned = new Material()); }
             set { assigned = value; }
         }
     }
@@ -96,18 +64,14 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        internal Color[] pixels;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            pixels = new Color[width * height];
         }
 
         public void SetPixels(Color[] colors)
         {
-            pixels = (Color[])colors.Clone();
         }
 
         // Nothing is uploaded to a GPU here.
@@ -118,21 +82,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        internal Texture2D texture;
-        internal Rect rect;
-        internal Vector2 pivot;
-
         internal Sprite()
         {
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            Sprite sprite = new Sprite();
-            sprite.texture = texture;
-            sprite.rect = rect;
-            sprite.pivot = pivot;
-            return sprite;
+            return new Sprite();
         }
     }
 }

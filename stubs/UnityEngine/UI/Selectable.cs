@@ -46,7 +46,6 @@ namespace UnityEngine.UI
     {
         // Replaced, never changed in place, so that an Instantiate copy keeps its own list.
         internal List<string> options = new List<string>();
-        internal string shownText = "";
         int selectedIndex;
 
         public int value
@@ -60,7 +59,6 @@ namespace UnityEngine.UI
                     return;
                 }
                 selectedIndex = Math.Clamp(value, 0, options.Count - 1);
-                RefreshShownValue();
             }
         }
 
@@ -75,12 +73,11 @@ namespace UnityEngine.UI
         {
             options = new List<string>();
             selectedIndex = 0;
-            RefreshShownValue();
         }
 
+        // Nothing is drawn here.
         public void RefreshShownValue()
         {
-            shownText = selectedIndex < options.Count ? options[selectedIndex] : "";
         }
     }
 }
