@@ -36,6 +36,8 @@ public static class Scenes
         Controller();
         CompanyFx companyFx = Add<CompanyFx>("CompanyFx");
         companyFx.logo = UI<Image>("Logo", companyFx.transform);
+        companyFx.logo.color = new Color(1f, 1f, 1f, 0f);
+        companyFx.logo.rectTransform.localScale = new Vector3(0.5f, 0.5f, 1f);
     }
 
     public static void MainMenu()

@@ -64,6 +64,15 @@ public class MapTests : GameTest
         Level level = Floor(3);
         Host.AddScene("WoodMap", 4, () => { });
         Host.Run(2f);
+        // a room cleared just before: its "Completed !!" title still runs when the next lap loads
+        level.character.currWeapon = World.Prefab<BasicGun>("Revolver");
+        Room3D room = map.rooms3D.First(r => r.roomData.waveTiles.Count > 0 && r.roomData.roomType == RoomType.None);
+        Enter(level, room);
+        Host.Step();
+        foreach (EnemyCharacter enemy in room.GetComponentsInChildren<EnemyCharacter>())
+            enemy.DoDead();
+        Host.Run(0.2f);
+        Assert.Equal("Completed !!", level.hud.mapInfoHud.mapTitle.text);
         Room3D final = map.rooms3D.Last();
         Enter(level, final);
         GameObject end = final.GetComponentsInChildren<EndMapTrigger>().Single().gameObject;
@@ -75,7 +84,7 @@ public class MapTests : GameTest
         level.controller.persistenceController.saveData.lap = 3;
         Host.Send(end, "OnTriggerEnter", level.player.GetComponent<Collider>());
         Assert.True(level.hud.gameCompletedMenu.gameCompletedMenuUI.activeSelf);
-        Host.Run(1.5f);
+        Host.Run(3f);
         Assert.Equal("WoodMap", Host.scene);
     }
 

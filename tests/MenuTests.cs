@@ -87,6 +87,8 @@ public class MenuTests : GameTest
             else
             {
                 Host.Run(4.5f);
+                Assert.Equal(1f, logo.color.a, 2);
+                Assert.Equal(1f, logo.rectTransform.localScale.x, 2);
                 Assert.NotEqual("MainMenu", Host.scene);
                 Host.Run(1.6f);
             }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using InControl;
 using SmartLocalization;
@@ -27,6 +28,22 @@ public class PlayerTests : GameTest
 
         Tap("Key0");
         Assert.Equal(90f, level.character.currentEnergy);
+
+        // Left mouse fires toward the ground point under the cursor: seen from the camera, that point lies on the cursor's ray
+        level.controller.cameraManager.transform.rotation = Quaternion.Euler(60, 0, 0);
+        Transform camera = level.controller.mainCamera.transform;
+        float tan = (float)Math.Tan(Math.PI / 6);
+        foreach (Vector3 cursor in new[] { new Vector3(960, 540, 0), new Vector3(1600, 200, 0) })
+        {
+            Host.mousePosition = cursor;
+            Host.Press("Mouse0");
+            Host.Step();
+            Host.Release("Mouse0");
+            Vector3 dir = level.player.states.fireDir;
+            Vector3 seen = camera.InverseTransformPoint(level.player.transform.position + dir);
+            Assert.Equal((cursor.x / 960 - 1) * tan * 16 / 9, seen.x / seen.z, 3);
+            Assert.Equal((cursor.y / 540 - 1) * tan, seen.y / seen.z, 3);
+        }
 
         Tap("Escape");
         Assert.Equal(GameStateType.inPause, level.controller.currentGameState);

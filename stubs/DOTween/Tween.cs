@@ -103,6 +103,11 @@ namespace DG.Tweening
         internal override void Goto(float time)
         {
             if (done) return;
+            if (parts.Exists(p => p.tween.target is UnityEngine.Object o && o == null))
+            {
+                done = true;    // a part's target was destroyed: killed, as DOTween's safe mode does
+                return;
+            }
             position = time;
             float t = time - delay;
             if (t < -Epsilon) return;

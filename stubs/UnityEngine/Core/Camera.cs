@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Camera. Nothing is drawn.
+using System;
+
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -17,10 +19,15 @@ namespace UnityEngine
             }
         }
 
-        // A plain ray from the camera along its forward.
+        // The ray from the camera through a screen point (pixels, origin bottom left): a perspective projection
+        // with Unity's default vertical field of view of 60 degrees over the screen's resolution.
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            return new Ray(transform.position, transform.forward);
+            Resolution screen = Screen.currentResolution;
+            float half = (float)Math.Tan(Math.PI / 6);
+            float x = (pos.x / screen.width * 2f - 1f) * half * screen.width / screen.height;
+            float y = (pos.y / screen.height * 2f - 1f) * half;
+            return new Ray(transform.position, transform.forward + transform.right * x + transform.up * y);
         }
     }
 }
