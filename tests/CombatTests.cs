@@ -35,20 +35,6 @@ public class CombatTests : GameTest
         return level;
     }
 
-    static EnemyCharacter Enemy<T>(Vector3 at, float defense) where T : BaseAI
-    {
-        EnemyCharacter enemy = World.Make<EnemyCharacter>("Enemy");
-        enemy.tag = "Enemy";
-        enemy.gameObject.layer = 10;
-        enemy.transform.position = at;
-        enemy.gameObject.AddComponent<Rigidbody>();
-        enemy.gameObject.AddComponent<BoxCollider>();
-        World.Wire(enemy.gameObject.AddComponent<T>()).startAnimation = false;
-        enemy.baseMaxHP = 100;
-        enemy.baseDefense = defense;
-        return enemy;
-    }
-
     // A player's bullet reaching the enemy
     static void Shoot(EnemyCharacter enemy, float damage)
     {
@@ -63,13 +49,6 @@ public class CombatTests : GameTest
         return level.pooler.GetComponentsInChildren<T>().Length;
     }
 
-    static SaveData Autosave(string json)
-    {
-        SaveData data = new SaveData();
-        JsonUtility.FromJsonOverwrite(json, data);
-        return data;
-    }
-
     [Fact]
     public void J40_PetFollowsWithSkinAndFiresFireballs()
     {
@@ -80,21 +59,21 @@ public class CombatTests : GameTest
         level.upgrades.SetSkin(parrot);
         level.upgrades.petUpgrades.Add(new PetUpgrade { nameKey = "petCherryHealth", type = PetType.Cherry, selected = true });
         pet.transform.position = new Vector3(0, 0, -10);
-        Enemy<DummyAI>(new Vector3(0, 0, -6), 40);
+        World.Enemy<DummyAI>(new Vector3(0, 0, -6), 40);
 
         level.character.SetPet(level.upgrades.GetPetUpgradeByKey("petCherry"));
         Assert.True(pet.ParrotSkinRed.activeSelf);
         Assert.False(pet.Cherry.activeSelf);
         Queue<GameObject> fireballs = level.pooler.poolDictionary["FireballBullet"];
         Host.Step();
-        Assert.Equal(1, fireballs.Count);
+        Assert.Single(fireballs);
         Host.Run(0.5f);
         Assert.InRange(Vector3.Distance(pet.transform.position, level.player.transform.position), 0f, 7f);
         Assert.Equal(0.5f, pet.transform.position.y, 3);
         Host.Run(4f);
-        Assert.Equal(1, fireballs.Count);
+        Assert.Single(fireballs);
         Host.Run(1f);
-        Assert.Equal(0, fireballs.Count);
+        Assert.Empty(fireballs);
     }
 
     [Fact]
@@ -106,7 +85,7 @@ public class CombatTests : GameTest
         save.AutoSave();
         Level level = Arena();
         int reported = 0;
-        EnemyCharacter enemy = Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
+        EnemyCharacter enemy = World.Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
         enemy.minEyecoins = 2;
         enemy.maxEyecoins = 3;
         enemy.reportBack = () => reported++;
@@ -129,7 +108,7 @@ public class CombatTests : GameTest
     public void J42_SillyChaseAIChasesAndDiesOnContact()
     {
         Level level = Arena();
-        EnemyCharacter zombie = Enemy<SillyChaseAI>(new Vector3(0, 0, 10), 40);
+        EnemyCharacter zombie = World.Enemy<SillyChaseAI>(new Vector3(0, 0, 10), 40);
         zombie.GetComponent<BaseAI>().startAnimation = true;
         Host.Step();
         Assert.False(zombie.GetComponent<Collider>().enabled);
@@ -147,7 +126,7 @@ public class CombatTests : GameTest
     public void J42_PeachassTreeChangesPhaseOnHealth()
     {
         Level level = Arena();
-        EnemyCharacter boss = Enemy<PeachassTreeAI>(new Vector3(0, 0, 10), 40);
+        EnemyCharacter boss = World.Enemy<PeachassTreeAI>(new Vector3(0, 0, 10), 40);
         boss.isBoss = true;
         PeachassTreeAI ai = boss.GetComponent<PeachassTreeAI>();
         ai.rate = 100;
@@ -173,7 +152,7 @@ public class CombatTests : GameTest
     {
         Level level = Arena();
         PlayerHud hud = level.hud.playerHud;
-        EnemyCharacter enemy = Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
+        EnemyCharacter enemy = World.Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
         Host.Step();
 
         level.character.DoDamage(20, true);
@@ -238,7 +217,7 @@ public class CombatTests : GameTest
         Host.AddScene("Underworld", 2, () => { });
         level.controller.persistenceController.saveData.lap = 3;
         level.controller.persistenceController.saveData.world = 2;
-        EnemyCharacter enemy = Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
+        EnemyCharacter enemy = World.Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
         Host.Run(2f);
         Shoot(enemy, 5000);
         level.character.AddEyecoins(40);
@@ -250,7 +229,7 @@ public class CombatTests : GameTest
         Assert.Equal("00:02", menu.playTimeText.text);
         Assert.Equal("1", menu.enemiesDefeatedText.text);
         Assert.Equal("40", menu.eyecoinsEarnedText.text);
-        SaveData saved = Autosave(Saved("autosave"));
+        SaveData saved = Load();
         Assert.Equal(1, saved.nbDied);
         Assert.Equal(1, saved.totalEnemiesDefeated);
         Assert.Equal(40, saved.totalEyecoins);
@@ -274,7 +253,7 @@ public class CombatTests : GameTest
         level.hud.gameCompletedMenu.StartGameCompletedMenu();
         Assert.False(level.player.canControl);
         Assert.True(level.hud.gameCompletedMenu.gameCompletedMenuUI.activeSelf);
-        SaveData saved = Autosave(Saved("autosave"));
+        SaveData saved = Load();
         Assert.Equal(1, saved.lap);
         Assert.Equal(1, saved.world);
         Host.Run(5f);
@@ -396,8 +375,8 @@ public class CombatTests : GameTest
     public void Rules_DamageToEnemies()
     {
         Level level = Arena();
-        EnemyCharacter tough = Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
-        EnemyCharacter weak = Enemy<SillyChaseAI>(new Vector3(0, 0, -8), 20);
+        EnemyCharacter tough = World.Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
+        EnemyCharacter weak = World.Enemy<SillyChaseAI>(new Vector3(0, 0, -8), 20);
         Host.Step();
 
         Shoot(tough, 100);
@@ -419,10 +398,10 @@ public class CombatTests : GameTest
     public void Rules_LootChances()
     {
         Level level = Arena();
-        EnemyCharacter lucky = Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
+        EnemyCharacter lucky = World.Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
         lucky.energyChance = 1;
         lucky.keyChance = 1;
-        EnemyCharacter unlucky = Enemy<SillyChaseAI>(new Vector3(0, 0, -8), 40);
+        EnemyCharacter unlucky = World.Enemy<SillyChaseAI>(new Vector3(0, 0, -8), 40);
         Host.Step();
 
         unlucky.DoDamage(1000, true);

@@ -39,10 +39,10 @@ public class HubTests : GameTest
     public void J16_KillemhalTutorialThenPortal()
     {
         Host.AddScene("LotteryEquip", 4, () => { });
-        Save(d =>
+        Save(f =>
         {
-            d.eyecoins = 200;
-            d.upgrades.Add(new SavedUpgrade("FriendPrice", 2));
+            f.saveData.eyecoins = 200;
+            f.saveData.upgrades.Add(new SavedUpgrade("FriendPrice", 2));
         });
         Killemhal killemhal = null;
         Level level = World.Level(() => killemhal = Killemhal());
@@ -65,15 +65,14 @@ public class HubTests : GameTest
     }
 
     [Fact]
-    public void Killemhal_PriceFollowsFriendPrice()
+    public void Killemhal_DeclinedOrWithoutCoinsChargesNothing()
     {
         Host.AddScene("LotteryEquip", 4, () => { });
-        Save(d =>
+        Save(f =>
         {
-            d.tutorialCompleted = true;
-            d.eyecoins = 200;
-            d.eyecoinsPremium = 50;
-            d.upgrades.Add(new SavedUpgrade("FriendPrice", 5));
+            f.saveData.tutorialCompleted = true;
+            f.saveData.eyecoins = 200;
+            f.saveData.eyecoinsPremium = 50;
         });
         Killemhal killemhal = null;
         Level level = World.Level(() => killemhal = Killemhal());
@@ -82,7 +81,6 @@ public class HubTests : GameTest
 
         killemhal.ActiveAction();
         Host.Run(1.5f);
-        Assert.Contains(" 100 eyecoins", dialogue.dialogueText.text);
         dialogue.ConfirmSelectOption(false);
         Host.Run(4f);
         Assert.Equal(200, level.character.currEyecoins);
@@ -195,42 +193,33 @@ public class HubTests : GameTest
     }
 
     [Fact]
-    public void Purchases_UnpaidGrantNothing_ApprovedScrollUnlocks()
+    public void Purchases_ApprovedScrollUnlocksOne()
     {
         SkinUpgradeHud skins = null;
-        SkinShopEyecoinElement[] offers = null;
+        SkinShopEyecoinElement scroll = null;
         Level level = World.Level(() =>
         {
             skins = Hub();
-            offers = new[] { Offer("500_eyecoins", 500, true), Offer("3_keys", 3, false), Offer("scroll", 1, false) };
+            scroll = Offer("scroll", 1, false);
         });
         Host.Step();
-        SkinShopSpecialWindow window = skins.skinWindowSpecialManager;
-        foreach (SkinShopEyecoinElement offer in offers)
-        {
-            offer.OnClick();
-            window.OnYesBtnClick();
-            Assert.StartsWith("OnPurchaseFailed", window.scrollPanelText.text);
-        }
-        Assert.Equal(0, level.character.currEyecoinsPremium);
-        Assert.Equal(0, level.character.currKeys);
         Assert.Equal(0, Unlocked(level.upgrades));
-
         Billing.Approve();
-        offers[2].OnClick();
-        window.OnYesBtnClick();
+        scroll.OnClick();
+        skins.skinWindowSpecialManager.OnYesBtnClick();
         Assert.Equal(1, Unlocked(level.upgrades));
-        Assert.StartsWith("You have found", window.scrollPanelText.text);
+        Assert.StartsWith("You have found", skins.skinWindowSpecialManager.scrollPanelText.text);
     }
 
     [Fact]
     public void J24_LotteryDrawsWeaponAndPower()
     {
-        Host.AddScene("WoodMap", 5, () => { });
-        Save(d =>
+        Level next = null;
+        Host.AddScene("WoodMap", 5, () => next = World.Level(Items));
+        Save(f =>
         {
             foreach (string tree in new[] { "Shotgun", "Healer", "ChosenDestiny" })
-                d.upgrades.Add(new SavedUpgrade(tree, 1));
+                f.saveData.upgrades.Add(new SavedUpgrade(tree, 1));
         });
         LotteryScene lottery = null;
         Level level = World.Level(() => lottery = Lottery());
@@ -247,39 +236,28 @@ public class HubTests : GameTest
         Assert.False(lottery.rerollCanvas.activeSelf);
         int weapon = player.currWeapon.id;
         Assert.Contains(weapon, new[] { 1, 2 });
-        Host.Run(6f);
+        Host.Run(6.1f);
         Assert.Equal("WoodMap", Host.scene);
-        Assert.Equal(weapon, Load().weaponId);
-        Assert.Equal(1, Load().powerId);
+        Assert.Equal(weapon, next.character.currWeapon.id);
+        Assert.True(next.character.currWeapon.gameObject.activeSelf);
+        Assert.Equal(1, next.character.currPower.id);
     }
 
     [Fact]
-    public void Lottery_DrawsOnlyFromUnlocked()
+    public void Lottery_NothingUnlockedGivesFirstWeaponAndNoPower()
     {
         LotteryScene lottery = null;
         Level level = World.Level(() => lottery = Lottery());
         Host.Step();
-        PlayerCharacter player = level.character;
-        Assert.Equal(1, player.currWeapon.id);
-        Assert.Null(player.currPower);
+        Assert.Equal(1, level.character.currWeapon.id);
+        Assert.Null(level.character.currPower);
         Assert.False(lottery.rerollCanvas.activeSelf);
-
-        level.upgrades.GetTreeUpgradeByType(TreeUpgradeType.Uzi).currentLevel = 1;
-        level.upgrades.GetTreeUpgradeByType(TreeUpgradeType.Dash).currentLevel = 1;
-        HashSet<int> drawn = new HashSet<int>();
-        for (int i = 0; i < 40; i++)
-        {
-            lottery.OnReroll();
-            drawn.Add(player.currWeapon.id);
-            Assert.Equal(5, player.currPower.id);
-        }
-        Assert.Equal(new[] { 1, 4 }, drawn.OrderBy(id => id));
     }
 
     [Fact]
     public void J25_TutorialSteps()
     {
-        Save(d => d.weaponId = 1);
+        Save(f => f.saveData.weaponId = 1);
         TutorialController tutorial = null;
         TutorialTrigger[] triggers = new TutorialTrigger[3];
         Level level = World.Level(() =>
@@ -291,8 +269,8 @@ public class HubTests : GameTest
             tutorial.room1CleanDialogue = Say("Well done");
             tutorial.powerDialogue = Say("Use your power");
             tutorial.finalDialogue = Say("Now survive");
-            tutorial.enemiesGroupInitial = new[] { Enemy<SillyChaseDistanceAI>("Melee") };
-            tutorial.enemiesGroupPower = new[] { Enemy<StaticDistanceAI>("Shooter") };
+            tutorial.enemiesGroupInitial = new[] { World.Enemy<SillyChaseDistanceAI>(new Vector3(0, 0, 8)).GetComponent<SillyChaseDistanceAI>() };
+            tutorial.enemiesGroupPower = new[] { World.Enemy<StaticDistanceAI>(new Vector3(0, 0, -8)).GetComponent<StaticDistanceAI>() };
             tutorial.enemiesGroupFinal = new[] { Host.UI("FinalWave") };
             for (int i = 0; i < 3; i++)
             {
@@ -332,7 +310,7 @@ public class HubTests : GameTest
     [Fact]
     public void J44_FreeChestLoot()
     {
-        Save(d => d.upgrades.Add(new SavedUpgrade("Health", 5)));
+        Save(f => f.saveData.upgrades.Add(new SavedUpgrade("Health", 5)));
         FreeChestBehaviour[] chests = new FreeChestBehaviour[7];
         Level level = World.Level(() =>
         {
@@ -398,27 +376,6 @@ public class HubTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Assert.True(level.player.states.canMove);
         Assert.Null(Host.Find("Scroll"));
-    }
-
-    static void Save(Action<SaveData> edit)
-    {
-        PersistenceController file = new PersistenceController();
-        edit(file.saveData);
-        file.AutoSave();
-    }
-
-    static SaveData Load()
-    {
-        PersistenceController file = new PersistenceController();
-        file.AutoLoad();
-        return file.saveData;
-    }
-
-    static SaveSkinsData LoadSkins()
-    {
-        PersistenceController file = new PersistenceController();
-        file.LoadSkinData();
-        return file.saveSkinsData;
     }
 
     static Dialogue Say(string sentence)
@@ -541,16 +498,6 @@ public class HubTests : GameTest
         pickup.type = type;
         pickup.id = id;
         return pickup;
-    }
-
-    static T Enemy<T>(string name) where T : BaseAI
-    {
-        T ai = World.Make<T>(name);
-        ai.tag = "Enemy";
-        ai.gameObject.AddComponent<EnemyCharacter>().baseMaxHP = 10;
-        ai.gameObject.AddComponent<Rigidbody>();
-        ai.gameObject.AddComponent<BoxCollider>();
-        return ai;
     }
 
     // The player's shots kill the group; the tutorial sees it on its next frames

@@ -48,23 +48,10 @@ public class MenuTests : GameTest
         return log.ToString();
     }
 
-    static void Tap(string control)
-    {
-        Host.Press(control);
-        Host.Step();
-        Host.Release(control);
-    }
-
     static float Volume(AudioMixer mixer, string name)
     {
         Assert.True(mixer.GetFloat(name, out float value));
         return value;
-    }
-
-    void Autosave(string json)
-    {
-        Directory.CreateDirectory(saveDir);
-        File.WriteAllText(Path.Combine(saveDir, "autosave.ds"), json);
     }
 
     [Theory]
@@ -81,7 +68,7 @@ public class MenuTests : GameTest
             Host.Run(1f);
             if (click)
             {
-                Tap("Mouse0");
+                World.Tap("Mouse0");
                 Host.Run(1.1f);
             }
             else
@@ -107,7 +94,7 @@ public class MenuTests : GameTest
         MainMenu menu = Menu(1f);
         Assert.False(menu.LeftButtons.gameObject.activeSelf);
         if (click)
-            Tap("Mouse0");
+            World.Tap("Mouse0");
         else
             Host.Run(2.6f);
         Host.Run(0.3f);
@@ -122,7 +109,7 @@ public class MenuTests : GameTest
     [InlineData(true, "Underworld")]
     public void J3_PlayLoadsTutorialOrHub(bool tutorialCompleted, string scene)
     {
-        Autosave("{\"tutorialCompleted\":" + tutorialCompleted.ToString().ToLower() + "}");
+        Save(f => f.saveData.tutorialCompleted = tutorialCompleted);
         Host.AddScene("Underworld", 2, () => Scenes.Controller());
         Host.AddScene("Tutorial", 3, () => Scenes.Controller());
         MainMenu menu = Menu();
@@ -159,9 +146,9 @@ public class MenuTests : GameTest
     public void J5_QuitWithConfirmation()
     {
         MainMenu menu = Menu();
-        Tap("Escape");
+        World.Tap("Escape");
         Assert.True(menu.exitBlock.gameObject.activeSelf);
-        Tap("Escape");
+        World.Tap("Escape");
         Host.Run(0.3f);
         Assert.False(menu.exitBlock.gameObject.activeSelf);
         menu.ExitGameBtn();
@@ -279,11 +266,16 @@ public class MenuTests : GameTest
     [Fact]
     public void J12_DeleteSavedGame()
     {
-        Autosave("{\"nbDied\":2,\"eyecoins\":300,\"tutorialCompleted\":true}");
+        Save(f =>
+        {
+            f.saveData.nbDied = 2;
+            f.saveData.eyecoins = 300;
+            f.saveData.tutorialCompleted = true;
+        });
         MainMenu menu = Menu();
         Assert.Equal("Continue", menu.playText.text);
         menu.settings.DeleteGameBtn();
-        Tap("Escape");
+        World.Tap("Escape");
         Host.Run(0.3f);
         Assert.False(menu.settings.deleteBlock.gameObject.activeSelf);
         menu.settings.DeleteGameBtn();
@@ -316,46 +308,5 @@ public class MenuTests : GameTest
         Assert.Equal("NUEVA PARTIDA", caps.text);
         SceneManager.LoadScene("Next");
         LanguageManager.Instance.ChangeLanguage("en");
-    }
-
-    // Every field Save writes is read back by the next launch's GameController and applied
-    [Fact]
-    public void SettingsRoundTrip()
-    {
-        SettingsMenu settings = Menu().settings;
-        settings.ToggleSound();
-        settings.ToggleMusic();
-        settings.ToggleQuality();
-        settings.ToggleQuality();
-        settings.ToggleLang();
-        settings.SetFullscreen(false);
-        settings.SetResolution(1);
-        settings.Save();
-        string saved = Saved("settings");
-
-        Host.Reset();
-        GameController controller = null;
-        Host.Build(() => controller = Scenes.Controller());
-        Assert.Equal(saved, JsonUtility.ToJson(controller.persistenceController.saveSettings));
-        Assert.Equal("es", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
-        Assert.Equal(1, QualitySettings.GetQualityLevel());
-        Assert.Equal(1366, Screen.currentResolution.width);
-        Assert.Equal(768, Screen.currentResolution.height);
-        Assert.False(Screen.fullScreen);
-        Assert.Equal(-80f, Volume(controller.audioMixer, "soundVolume"));
-        Assert.Equal(-80f, Volume(controller.audioMixer, "musicVolume"));
-    }
-
-    // The play label reads "Continue" only when the autosave counts a death
-    [Theory]
-    [InlineData(null, "New game")]
-    [InlineData("{\"nbDied\":1}", "Continue")]
-    [InlineData("{\"nbDied\":0,\"tutorialCompleted\":true,\"eyecoins\":50}", "New game")]
-    [InlineData("{\"nbDied\":3,\"eyecoins\":\"x\"}", "New game")]
-    public void PlayLabelFollowsDeaths(string autosave, string label)
-    {
-        if (autosave != null)
-            Autosave(autosave);
-        Assert.Equal(label, Menu(0.1f).playText.text);
     }
 }

@@ -26,7 +26,7 @@ public class PlayerTests : GameTest
         Host.Release("Space");
         Assert.Single(level.pooler.GetComponentsInChildren<PersistenceBullet>());
 
-        Tap("Key0");
+        World.Tap("Key0");
         Assert.Equal(90f, level.character.currentEnergy);
 
         // Left mouse fires toward the ground point under the cursor: seen from the camera, that point lies on the cursor's ray
@@ -45,7 +45,7 @@ public class PlayerTests : GameTest
             Assert.Equal((cursor.y / 540 - 1) * tan, seen.y / seen.z, 3);
         }
 
-        Tap("Escape");
+        World.Tap("Escape");
         Assert.Equal(GameStateType.inPause, level.controller.currentGameState);
         Assert.True(level.hud.pauseMenu.pauseMenuUI.activeSelf);
     }
@@ -54,8 +54,8 @@ public class PlayerTests : GameTest
     public void J32_LockNearestEnemy()
     {
         Level level = Scene();
-        EnemyCharacter near = Enemy(new Vector3(0, 0, 3));
-        EnemyCharacter[] others = { Enemy(new Vector3(6, 0, 0)), Enemy(new Vector3(1, 0, 0), 0), Enemy(new Vector3(0, 0, 1)) };
+        EnemyCharacter near = World.Enemy<BaseAI>(new Vector3(0, 0, 3));
+        EnemyCharacter[] others = { World.Enemy<BaseAI>(new Vector3(6, 0, 0)), World.Enemy<BaseAI>(new Vector3(1, 0, 0), 10, 0), World.Enemy<BaseAI>(new Vector3(0, 0, 1)) };
         others[2].tag = "Untagged";
         Host.Step();
         TargetManager targets = level.player.targetManager;
@@ -82,12 +82,12 @@ public class PlayerTests : GameTest
         Host.Run(2f);
         Assert.InRange(camera.transform.position.x, 9.5f, 10.5f);
 
-        EnemyCharacter enemy = Enemy(new Vector3(16, 0, 0));
+        EnemyCharacter enemy = World.Enemy<BaseAI>(new Vector3(16, 0, 0));
         Host.Run(2f);
         Assert.Contains(enemy.transform, camera.targets);
         Assert.InRange(camera.transform.position.x, 12.5f, 13.5f);
 
-        Tap("Y");
+        World.Tap("Y");
         Host.Step();
         Assert.True(camera.cameraIsometric);
 
@@ -175,7 +175,7 @@ public class PlayerTests : GameTest
         flame.AddComponent<MeshRenderer>();
         gun.flameBullet = flame.AddComponent<FlameBullet>();
         gun.flameBullet.damage = 20;
-        Collider hit = Enemy(new Vector3(0, 0, 2)).GetComponent<Collider>();
+        Collider hit = World.Enemy<BaseAI>(new Vector3(0, 0, 2)).GetComponent<Collider>();
         Equip(level, gun);
 
         gun.Fire();
@@ -207,7 +207,7 @@ public class PlayerTests : GameTest
         PersistenceDamage area = World.Make<PersistenceDamage>("Headbutt");
         area.gameObject.AddComponent<BoxCollider>();
         area.damage = 20;
-        EnemyCharacter enemy = Enemy(new Vector3(0, 0, 3));
+        EnemyCharacter enemy = World.Enemy<BaseAI>(new Vector3(0, 0, 3));
         Collider hit = enemy.GetComponent<Collider>();
         Equip(level, bazooka);
 
@@ -282,7 +282,7 @@ public class PlayerTests : GameTest
         dash.gameObject.AddComponent<TrailRenderer>();
         dash.speed = 20f;
         dash.cooldown = 0.5f;
-        EnemyCharacter enemy = Enemy(new Vector3(5, 0, 0));
+        EnemyCharacter enemy = World.Enemy<BaseAI>(new Vector3(5, 0, 0));
         Equip(level, Gun(level, 1, WeaponType.Revolver));
 
         character.currentHP = 50;
@@ -325,17 +325,17 @@ public class PlayerTests : GameTest
         heal.cooldown = 2;
         Equip(level, Gun(level, 1, WeaponType.Revolver), heal, (TreeUpgradeType.Cooldown, 5));
 
-        Tap("Key0");
+        World.Tap("Key0");
         Assert.Equal(0.6f, level.hud.playerHud.energyFillFront.fillAmount, 3);
         Host.Run(0.5f);
-        Tap("Key0");
+        World.Tap("Key0");
         Assert.Equal(0.6f, level.hud.playerHud.energyFillFront.fillAmount, 3);
         Host.Run(0.6f);
-        Tap("Key0");
+        World.Tap("Key0");
         Assert.Equal(0.2f, level.hud.playerHud.energyFillFront.fillAmount, 3);
 
         Host.Run(1.1f);
-        Tap("Key0");
+        World.Tap("Key0");
         Assert.Equal(20f, level.character.currentEnergy);
         string noEnergy = LanguageManager.Instance.GetTextValue("noEnergy");
         Assert.Contains(level.pooler.GetComponentsInChildren<InGameFloatText>(), text => text.myText.text == noEnergy);
@@ -438,20 +438,6 @@ public class PlayerTests : GameTest
         return bullet.gameObject;
     }
 
-    static EnemyCharacter Enemy(Vector3 position, int layer = 10)
-    {
-        EnemyCharacter enemy = World.Make<EnemyCharacter>("Enemy");
-        enemy.tag = "Enemy";
-        enemy.gameObject.layer = layer;
-        enemy.transform.position = position;
-        enemy.baseMaxHP = 100;
-        enemy.baseDefense = 10;
-        enemy.gameObject.AddComponent<Rigidbody>();
-        enemy.gameObject.AddComponent<BoxCollider>();
-        enemy.gameObject.AddComponent<BaseAI>().startAnimation = false;
-        return enemy;
-    }
-
     // Starts the scene, sets the tree levels the save would give, then hands the player its items
     static void Equip(Level level, IWeapon weapon, IPower power = null, params (TreeUpgradeType type, int level)[] tree)
     {
@@ -468,14 +454,7 @@ public class PlayerTests : GameTest
     {
         level.character.SetPower(power);
         Host.Step();
-        Tap("Key0");
-    }
-
-    static void Tap(string control)
-    {
-        Host.Press(control);
-        Host.Step();
-        Host.Release(control);
+        World.Tap("Key0");
     }
 
     static T Spawn<T>(string tag) where T : Component

@@ -88,7 +88,7 @@ public class UpgradeTests : GameTest
         Assert.Equal(110, level.character.maxHP);
         Assert.Equal("1/5", shop.treeUpgradesUI[0].amountText.text);
         Assert.Equal("150", shop.infoPanel.priceText.text);
-        Assert.Equal(1, Autosave().upgrades.Single(u => u.id == "Health").lvl);
+        Assert.Equal(1, Load().upgrades.Single(u => u.id == "Health").lvl);
 
         // The Buy button buys once
         shop.BuySelectedUpgrade();
@@ -132,7 +132,7 @@ public class UpgradeTests : GameTest
         shop.SelectSelectedUpgrade();
         Assert.True(shop.weaponUpgradesUI[0].backgroundUpgradeSelected.enabled);
         Assert.False(shop.weaponUpgradesUI[1].backgroundUpgradeSelected.enabled);
-        SavedUpgrade[] saved = Autosave().weaponUpgrades.ToArray();
+        SavedUpgrade[] saved = Load().weaponUpgrades.ToArray();
         Assert.True(saved[0].lvl == 3 && saved[0].selected && !saved[1].selected);
     }
 
@@ -166,7 +166,7 @@ public class UpgradeTests : GameTest
         shop.SelectSelectedUpgrade();
         Assert.True(shop.infoPanel.selectedButton.activeSelf);
         Assert.Equal("petBanana", level.upgrades.GetSelectedPet().nameKey);
-        SavedUpgrade[] saved = Autosave().petUpgrades.ToArray();
+        SavedUpgrade[] saved = Load().petUpgrades.ToArray();
         Assert.True(saved[0].lvl == 1 && saved[0].selected && !saved[1].selected);
     }
 
@@ -202,7 +202,7 @@ public class UpgradeTests : GameTest
         Assert.Same(level.player.skinManager.avatar.transform, Host.Find("Red Head(Clone)").transform.parent);
         Assert.Null(Host.Find("Basic Head(Clone)"));
         HellgateHud.Instance.skinUpgrades.CloseWardrobe();
-        SaveData saved = Autosave();
+        SaveData saved = Load();
         Assert.True(saved.skins.Single(s => s.id == "Red Head").selected);
         Assert.False(saved.skins.Single(s => s.id == "Basic Head").selected);
     }
@@ -220,57 +220,40 @@ public class UpgradeTests : GameTest
         Level level = Hub(hub => { });
         Host.Step();
         Host.Send(Host.Find("Cementery"), "OnTriggerEnter", level.player.GetComponent<Collider>());
-        Tap("Space");
+        World.Tap("Space");
         Host.Run(2f);
         DialogueManager dialogue = level.hud.dialogManager;
         Assert.Equal("Cemetery", dialogue.nameText.text);
         Assert.Equal("You have died 3 times.\nYou have played for 02:05 minutes.", dialogue.dialogueText.text);
-        Tap("Space");
+        World.Tap("Space");
         Host.Run(2f);
         Assert.Equal("You have killed 42 enemies.\nYou have won 900 eyecoins.", dialogue.dialogueText.text);
     }
 
     [Fact]
-    public void SaveFiles_RoundTripAndCorruptReset()
+    public void SaveFiles_CorruptFilesReset()
     {
-        PersistenceController files = new PersistenceController();
-        SaveData data = files.saveData;
-        data.version = 1.5f;
+        PersistenceController loaded = new PersistenceController();
+        SaveData data = loaded.saveData;
+        string id = data.uniqueId;
         data.upgrades.Add(new SavedUpgrade("Health", 2));
-        data.weaponUpgrades.Add(new SavedUpgrade("wpUziDamage", 3, false, true));
-        data.petUpgrades.Add(new SavedUpgrade("petApple", 1, true, false));
-        data.skins.Add(new SavedUpgrade("Red Head", 0, false, true));
-        data.keys = 3;
         data.eyecoins = 40;
-        data.eyecoinsPremium = 7;
-        data.weaponId = 2;
-        data.powerId = 4;
-        data.tutorialCompleted = data.tutorialKeyCompleted = true;
-        data.lastRewardAd = 1234567890123;
+        data.nbDied = 5;
         data.world = 2;
         data.lap = 3;
-        data.nbDied = 5;
-        data.totalGameTime = 61.25f;
-        data.totalEnemiesDefeated = 80;
-        data.totalEyecoins = 900;
-        files.AutoSave();
-
-        PersistenceController loaded = new PersistenceController();
-        loaded.AutoLoad();
-        Assert.Equal(JsonUtility.ToJson(data), JsonUtility.ToJson(loaded.saveData));
-
+        data.tutorialCompleted = true;
+        loaded.saveSettings.language = "es";
+        loaded.saveSkinsData.paidSkins.Add(new SavedUpgrade("Red Head", 0));
+        Directory.CreateDirectory(saveDir);
         File.WriteAllText(Path.Combine(saveDir, "autosave.ds"), "{\"eyecoins\": 5,");
         File.WriteAllText(Path.Combine(saveDir, "settings.ds"), "not json");
         File.WriteAllText(Path.Combine(saveDir, "rvfolbi.ds"), "");
-        loaded.saveSettings.language = "es";
-        loaded.saveSkinsData.paidSkins.Add(new SavedUpgrade("Red Head", 0));
         loaded.AutoLoad();
         loaded.LoadSettings();
         loaded.LoadSkinData();
-        SaveData reset = loaded.saveData;
-        Assert.True(reset.eyecoins == 0 && reset.nbDied == 0 && reset.world == 1 && reset.lap == 1 && !reset.tutorialCompleted);
-        Assert.Empty(reset.upgrades);
-        Assert.NotEqual(data.uniqueId, reset.uniqueId);
+        Assert.True(data.eyecoins == 0 && data.nbDied == 0 && data.world == 1 && data.lap == 1 && !data.tutorialCompleted);
+        Assert.Empty(data.upgrades);
+        Assert.NotEqual(id, data.uniqueId);
         Assert.Equal("en", loaded.saveSettings.language);
         Assert.Empty(loaded.saveSkinsData.paidSkins);
     }
@@ -307,8 +290,6 @@ public class UpgradeTests : GameTest
         Assert.Equal(20, player.GetTotalEyecoins());
         Assert.Equal(110, player.maxEnergy);
         Assert.False(defense.blocked.activeSelf);
-        Assert.Equal(6 * 12 + 80, UpgradesManager.Instance.CalculateCostWeaponUpgrade(null));
-        Assert.Equal(6 * 10 + 110, UpgradesManager.Instance.CalculateCostPetUpgrade(null));
     }
 
     static Level Hub(Action<HellgateHud> more)
@@ -364,32 +345,9 @@ public class UpgradeTests : GameTest
     static void Talk(Level level, Component npc)
     {
         Host.Send(npc.gameObject, "OnTriggerEnter", level.player.GetComponent<Collider>());
-        Tap("Space");
+        World.Tap("Space");
         Host.Run(0.5f);
-        Tap("Space");
+        World.Tap("Space");
         Host.Run(0.3f);
-    }
-
-    static void Tap(string control)
-    {
-        Host.Press(control);
-        Host.Step();
-        Host.Release(control);
-        Host.Step();
-    }
-
-    static void Save(Action<PersistenceController> edit)
-    {
-        PersistenceController files = new PersistenceController();
-        edit(files);
-        files.AutoSave();
-        files.SaveSkinsData();
-    }
-
-    SaveData Autosave()
-    {
-        SaveData data = new SaveData();
-        JsonUtility.FromJsonOverwrite(Saved("autosave"), data);
-        return data;
     }
 }

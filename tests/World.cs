@@ -33,6 +33,29 @@ public abstract class GameTest : IDisposable
     {
         return File.ReadAllText(Path.Combine(saveDir, name + ".ds"));
     }
+
+    // Writes the autosave and the skins file that the next scene loads
+    protected static void Save(Action<PersistenceController> edit)
+    {
+        PersistenceController files = new PersistenceController();
+        edit(files);
+        files.AutoSave();
+        files.SaveSkinsData();
+    }
+
+    protected static SaveData Load()
+    {
+        PersistenceController file = new PersistenceController();
+        file.AutoLoad();
+        return file.saveData;
+    }
+
+    protected static SaveSkinsData LoadSkins()
+    {
+        PersistenceController file = new PersistenceController();
+        file.LoadSkinData();
+        return file.saveSkinsData;
+    }
 }
 
 // The parts of a game scene: controller, HUD, player, upgrades, items and pools
@@ -145,6 +168,28 @@ public static class World
         for (int i = 0; i < defaults.Length; i++)
             upgrades.skins.Add(new SkinData { nameKey = defaults[i], skinType = types[i], prefab = Host.Prefab(defaults[i]) });
         return upgrades;
+    }
+
+    // An enemy with 100 HP and its AI, on the enemies' layer
+    public static EnemyCharacter Enemy<T>(Vector3 at, float defense = 10, int layer = 10) where T : BaseAI
+    {
+        EnemyCharacter enemy = Make<EnemyCharacter>("Enemy");
+        enemy.tag = "Enemy";
+        enemy.gameObject.layer = layer;
+        enemy.transform.position = at;
+        enemy.gameObject.AddComponent<Rigidbody>();
+        enemy.gameObject.AddComponent<BoxCollider>();
+        Wire(enemy.gameObject.AddComponent<T>()).startAnimation = false;
+        enemy.baseMaxHP = 100;
+        enemy.baseDefense = defense;
+        return enemy;
+    }
+
+    public static void Tap(string control)
+    {
+        Host.Press(control);
+        Host.Step();
+        Host.Release(control);
     }
 
     // Pools for the tags the code spawns: float texts and pickups
