@@ -53,6 +53,7 @@ public class AcidRainPower : IPower
                 GameController.Instance.player.plCharacter.UseEnergy(cost);
                 currTickNumber = 1;
                 currTickTime = 0;
+                powerCompleted = false;
                 GameController.Instance.player.states.canActions = false;
                 ScreenFx.Instance.FadeTo(0.5f, Color.green, 0f, 0.125f);
                 GameController.Instance.cameraManager.SetRain(true);

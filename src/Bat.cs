@@ -18,7 +18,7 @@ public class Bat : MonoBehaviour
     void Update()
     {
         if (launched) {
-            transform.Translate(transform.forward * speed * Time.deltaTime);
+            transform.Translate(Vector3.forward * speed * Time.deltaTime);
         }
     }
 

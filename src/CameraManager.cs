@@ -11,6 +11,7 @@ public class CameraManager : MonoBehaviour
     public List<Transform> targets;
     PlayerManager plManager;
     private Vector3 velocity;
+    private Vector3 zoomVelocity;
     public bool cameraIsometric;
 
     public float divisor = 10f;
@@ -71,7 +72,7 @@ public class CameraManager : MonoBehaviour
     {
         Vector3 center;
 
-        center = new Vector3();
+        center = offset;
 
         if (targets.Count == 1) {
             center.y = 5f;
@@ -81,7 +82,7 @@ public class CameraManager : MonoBehaviour
             center.z = -Mathf.Lerp(minZoomZ, maxZoomZ, GetGreatestDistance() / divisorZ);
         }
 
-        offset = Vector3.SmoothDamp(offset, center, ref velocity, damp);
+        offset = Vector3.SmoothDamp(offset, center, ref zoomVelocity, damp);
     }
 
     Vector3 GetCenterPoint()

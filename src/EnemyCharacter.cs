@@ -294,7 +294,7 @@ public class EnemyCharacter : Character
             key.OnObjectSpawn();
         }
 
-        var eyecoinValue = Random.Range(minEyecoins, maxEyecoins);
+        var eyecoinValue = Random.Range(minEyecoins, maxEyecoins + 1);
         if (maxEyecoins > 0)
         {
             eyecoinValue += UpgradesManager.Instance.CalculateTreeValue(

@@ -172,6 +172,7 @@ public class FlameBullet : IBullet
             }
 
             characterContent.HitBy(type, transform);
+            float damage = this.damage;
             if (trueDamage)
             {
                 damage = damage / characterContent.defense;

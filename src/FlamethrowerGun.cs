@@ -57,7 +57,7 @@ public class FlamethrowerGun : IWeapon
         {
             canFire = false;
 
-            if (canFireball)
+            if (canFireball && tag.Equals("Player"))
             {
                 WeaponUpgrade selectedUpgrade = UpgradesManager.Instance.GetSelectedWeaponUpgradeByType(GameController.Instance.player.plCharacter.currWeapon.weaponType);
                 if (selectedUpgrade != null)

@@ -50,6 +50,7 @@ public class PersistenceBullet : IBullet, IPooledObject
         if (characterContent != null && !damagedChar.Contains(other.gameObject))
         {
             damagedChar.Add(other.gameObject);
+            float damage = this.damage;
 
             if (tag.Equals("Player"))
             {

@@ -22,7 +22,7 @@ public class PickupEnergy : MonoBehaviour, IPooledObject
         transform.DOScale(new Vector3(.5f, .5f, .5f), .125f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo).SetDelay(lifetime - 3);
 
         transform.DOLocalRotate(new Vector3(0, 90, 0), 1f, RotateMode.Fast).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
-        rb.AddForce(new Vector3(Random.Range(-1, 1) * Random.Range(0, 100), 0, Random.Range(-1, 1) * Random.Range(0, 100)));
+        rb.AddForce(new Vector3(Random.Range(-1, 2) * Random.Range(0, 100), 0, Random.Range(-1, 2) * Random.Range(0, 100)));
         Invoke("EnablePick", .25f);
         Invoke("TimeupDestroy", lifetime);
     }

@@ -78,6 +78,8 @@ public class PickupEyecoin : MonoBehaviour, IPooledObject
     {
         CancelInvoke();
         transform.DOKill();
+        enablePick = false;
+        GetComponent<BoxCollider>().isTrigger = false;
         ObjectPooler.Instance.EnqueueToPool("EyecoinContainer", this.gameObject);
     }
 

@@ -52,6 +52,8 @@ public class PickupEyecoinPremium : MonoBehaviour, IPooledObject
     {
         CancelInvoke();
         transform.DOKill();
+        enablePick = false;
+        GetComponent<BoxCollider>().isTrigger = false;
         ObjectPooler.Instance.EnqueueToPool("EyecoinContainerPremium", this.gameObject);
     }
 

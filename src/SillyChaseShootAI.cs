@@ -19,6 +19,7 @@ public class SillyChaseShootAI : BaseAI
     private bool canFire = true;
     private bool inAttackDistance;
     private float currFireTime;
+    private float nextFireTime;
     private bool stuckedByHit;
     private float currStuckedByHitTime;
 
@@ -30,6 +31,7 @@ public class SillyChaseShootAI : BaseAI
         base.Start();
         player = GameController.Instance.player.transform;
         rb = GetComponent<Rigidbody>();
+        nextFireTime = Random.Range(rate.x, rate.y);
     }
 
     public override void Update()
@@ -42,7 +44,7 @@ public class SillyChaseShootAI : BaseAI
             {
                 stuckedByHit = false;
                 currStuckedByHitTime = 0;
-                canMove = true;
+                canMove = canFire;
             }
             else
                 canMove = false;
@@ -52,9 +54,10 @@ public class SillyChaseShootAI : BaseAI
         {
             currFireTime += Time.deltaTime;
 
-            if (currFireTime >= Random.Range(rate.x, rate.y))
+            if (currFireTime >= nextFireTime)
             {
                 currFireTime = 0;
+                nextFireTime = Random.Range(rate.x, rate.y);
                 currStateAI = StateAI.attack;
             }
         }

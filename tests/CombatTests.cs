@@ -87,7 +87,7 @@ public class CombatTests : GameTest
         int reported = 0;
         EnemyCharacter enemy = World.Enemy<SillyChaseAI>(new Vector3(0, 0, 8), 40);
         enemy.minEyecoins = 2;
-        enemy.maxEyecoins = 3;
+        enemy.maxEyecoins = 2;
         enemy.reportBack = () => reported++;
         Host.Step();
         Assert.Equal(110f, enemy.maxHP, 3);

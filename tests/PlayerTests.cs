@@ -79,7 +79,9 @@ public class PlayerTests : GameTest
         Host.Step();
 
         level.player.transform.position = new Vector3(10, 0, 0);
-        Host.Run(2f);
+        Host.Run(0.2f);
+        Assert.Equal(0f, camera.offset.x, 3);
+        Host.Run(1.8f);
         Assert.InRange(camera.transform.position.x, 9.5f, 10.5f);
 
         EnemyCharacter enemy = World.Enemy<BaseAI>(new Vector3(16, 0, 0));
@@ -88,8 +90,9 @@ public class PlayerTests : GameTest
         Assert.InRange(camera.transform.position.x, 12.5f, 13.5f);
 
         World.Tap("Y");
-        Host.Step();
+        Host.Run(1f);
         Assert.True(camera.cameraIsometric);
+        Assert.Equal(-3f, camera.offset.x, 3);
 
         camera.SetRain(true);
         Assert.True(camera.rainFX.activeSelf);
@@ -175,8 +178,12 @@ public class PlayerTests : GameTest
         flame.AddComponent<MeshRenderer>();
         gun.flameBullet = flame.AddComponent<FlameBullet>();
         gun.flameBullet.damage = 20;
+        gun.flameBullet.trueDamage = true;
+        gun.bulletTagName = "Fireball";
+        World.Pool(level.pooler, "Fireball", Bullet<PersistenceBullet>("Fireball"));
         Collider hit = World.Enemy<BaseAI>(new Vector3(0, 0, 2)).GetComponent<Collider>();
         Equip(level, gun);
+        level.upgrades.weaponUpgrades.Add(new WeaponUpgrade { nameKey = "wpFlameThrowerAttackSpeed", type = WeaponType.Flamethrower, selected = true });
 
         gun.Fire();
         Assert.True(flame.GetComponent<Collider>().enabled);
@@ -192,6 +199,15 @@ public class PlayerTests : GameTest
         Assert.Equal(100f - 2 * burn, enemy.currentHP, 3);
         Host.Run(0.5f);
         Assert.False(flame.GetComponent<Collider>().enabled);
+
+        // Charged for 5 s, the player's flamethrower with the fireball upgrade also shoots a fireball; an enemy's does not
+        FlamethrowerGun enemyGun = UnityEngine.Object.Instantiate(gun.gameObject).GetComponent<FlamethrowerGun>();
+        enemyGun.tag = "Enemy";
+        Host.Run(5.1f);
+        enemyGun.Fire();
+        Assert.Empty(level.pooler.GetComponentsInChildren<PersistenceBullet>());
+        gun.Fire();
+        Assert.Single(level.pooler.GetComponentsInChildren<PersistenceBullet>());
     }
 
     [Fact]
@@ -229,6 +245,19 @@ public class PlayerTests : GameTest
         Host.Send(area.gameObject, "OnTriggerEnter", hit);
         Host.Send(area.gameObject, "OnTriggerEnter", hit);
         Assert.Equal(100f - 3 * hitDamage, enemy.currentHP, 3);
+
+        // A shotgun shell with the close-range upgrade doubles its damage on each enemy beside the player, once
+        level.upgrades.weaponUpgrades.Add(new WeaponUpgrade { nameKey = "wpShotgunAttackSpeed", type = WeaponType.Shotgun, selected = true });
+        level.character.SetWeapon(Gun(level, 2, WeaponType.Shotgun));
+        PersistenceBullet shell = World.Make<PersistenceBullet>("Shell");
+        shell.tag = "Player";
+        shell.damage = 20;
+        EnemyCharacter[] near = { World.Enemy<BaseAI>(new Vector3(0.5f, 0, 0)), World.Enemy<BaseAI>(new Vector3(-0.5f, 0, 0)) };
+        Host.Step();
+        foreach (EnemyCharacter each in near)
+            Host.Send(shell.gameObject, "OnTriggerEnter", each.GetComponent<Collider>());
+        Assert.Equal(near[0].currentHP, near[1].currentHP, 3);
+        Assert.True(near[0].currentHP < 100f);
     }
 
     [Fact]
@@ -290,7 +319,12 @@ public class PlayerTests : GameTest
         Assert.Equal(60f, character.currentHP);
 
         Use(level, bats);
-        Assert.True(Host.Find("BatGang(Clone)").GetComponent<BatGang>().bats[0].gameObject.activeSelf);
+        Bat bat = Host.Find("BatGang(Clone)").GetComponent<BatGang>().bats[0];
+        Assert.True(bat.gameObject.activeSelf);
+        bat.transform.position = level.player.transform.position + new Vector3(3, 0, 4);
+        bat.Launch();
+        Host.Run(0.5f);
+        Assert.Equal(2f, Vector3.Distance(bat.transform.position, level.player.transform.position), 1);
 
         Use(level, rain);
         Assert.True(level.controller.cameraManager.rainFX.activeSelf);
@@ -299,6 +333,12 @@ public class PlayerTests : GameTest
         Host.Run(1.5f);
         Assert.Equal(100f - 3 * tick, enemy.currentHP, 3);
         Assert.False(level.controller.cameraManager.rainFX.activeSelf);
+        rain.tickNumber = 1;
+        Host.Run(3.5f);
+        Use(level, rain);
+        Host.Step();
+        Assert.False(level.controller.cameraManager.rainFX.activeSelf);
+        Assert.True(level.player.states.canActions);
 
         Use(level, fire);
         FlameBullet column = Host.Find("BlackFire(Clone)").GetComponent<FlameBullet>();
@@ -313,7 +353,7 @@ public class PlayerTests : GameTest
         Assert.True(level.player.transform.position.x > 3f);
         Host.Run(1f);
         Assert.False(character.godmode);
-        Assert.Equal(50f, character.currentEnergy);
+        Assert.Equal(40f, character.currentEnergy);
     }
 
     [Fact]
