@@ -96,7 +96,7 @@ public class Room3D : MonoBehaviour
                                 exitCreated = CreateEntryTrigger(x, y, 0, -1);
                         }
 
-                        CreateExitTrigger(x, y, 0, 0, CardinalType.South);
+                        CreateExitTrigger(x, y, 0, 0, CardinalType.North);
                         //Open
                         g = Instantiate(EnvironmentController.Instance.GetRandomGround(), contentGO.transform);
                         g.transform.position = new Vector3(x - 0.5f, this.transform.position.y, y - 0.5f);
@@ -124,7 +124,7 @@ public class Room3D : MonoBehaviour
                                 exitCreated = CreateEntryTrigger(x, y, 1, 0);
                         }
 
-                        CreateExitTrigger(x, y, 0, 0, CardinalType.South);
+                        CreateExitTrigger(x, y, 0, 0, CardinalType.West);
                         //Open
                         g = Instantiate(EnvironmentController.Instance.GetRandomGround(), contentGO.transform);
                         g.transform.position = new Vector3(x - 0.5f, this.transform.position.y, y - 0.5f);
@@ -151,7 +151,7 @@ public class Room3D : MonoBehaviour
                                 exitCreated = CreateEntryTrigger(x, y, -1, 0);
                         }
 
-                        CreateExitTrigger(x, y, 0, 0, CardinalType.South);
+                        CreateExitTrigger(x, y, 0, 0, CardinalType.East);
                         //Open
                         g = Instantiate(EnvironmentController.Instance.GetRandomGround(), contentGO.transform);
                         g.transform.position = new Vector3(x - 0.5f, this.transform.position.y, y - 0.5f);
@@ -207,14 +207,16 @@ public class Room3D : MonoBehaviour
 
     private void CalculateCentroid()
     {
-        centroid = this.transform.position;
+        centroid = Vector3.zero;
 
+        // the room and its Content and Triggers holders are left out: only tiles and triggers count
         Transform[] ts = this.GetComponentsInChildren<Transform>();
         for (int i = 0; i < ts.Length; i++)
         {
-            centroid += ts[i].transform.position;
+            if (ts[i] != transform && ts[i].parent != transform)
+                centroid += ts[i].transform.position;
         }
-        centroid /= ts.Length;
+        centroid /= ts.Length - 3;
     }
 
     private bool V3EqualsV2(Vector3 v3, Vector2 v2)

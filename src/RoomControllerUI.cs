@@ -291,7 +291,7 @@ public class RoomControllerUI : MonoBehaviour {
         RoomData newRoom = new RoomData();
         newRoom.width = currRoomSize.x;
         newRoom.height = currRoomSize.y;
-        newRoom.hardLevel = int.Parse(currHardInput.text);
+        int.TryParse(currHardInput.text, out newRoom.hardLevel);
 
         foreach (RoomSquareUI tile in currRoom) {
             if (tile.posX > 1 && tile.posY > 1 && tile.posX < currRoomSize.y - 2 && tile.posY < currRoomSize.x - 2) {
@@ -473,7 +473,7 @@ public class RoomControllerUI : MonoBehaviour {
     }
 
     public void UpdateCurrRoomWidth() {
-        int w = int.Parse(currWidthInput.text);
+        int.TryParse(currWidthInput.text, out int w);
         if (w < 5)
             w = 5;
         if (w != currRoomSize.x) {
@@ -482,7 +482,7 @@ public class RoomControllerUI : MonoBehaviour {
     }
 
     public void UpdateCurrRoomHeight() {
-        int h = int.Parse(currHeightInput.text);
+        int.TryParse(currHeightInput.text, out int h);
         if (h < 5)
             h = 5;
         if (h != currRoomSize.y) {

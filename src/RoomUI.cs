@@ -15,6 +15,7 @@ public class RoomUI : MonoBehaviour, ISelectHandler, IDeselectHandler, IPointerE
     public TextMeshProUGUI roomNb;
 
     private Image bg;
+    private Sprite screenshotSprite;
 
     void Awake()
     {
@@ -90,6 +91,11 @@ public class RoomUI : MonoBehaviour, ISelectHandler, IDeselectHandler, IPointerE
 
     private void GenerateScreenshot()
     { 
+        if (this.screenshotSprite != null)
+        {
+            Destroy(this.screenshotSprite.texture);
+            Destroy(this.screenshotSprite);
+        }
         Texture2D screenshot = new Texture2D(this.myRoom.width, this.myRoom.height);
         Color[] pixels = new Color[this.myRoom.width * this.myRoom.height];
 
@@ -113,7 +119,8 @@ public class RoomUI : MonoBehaviour, ISelectHandler, IDeselectHandler, IPointerE
 
         screenshot.SetPixels(pixels);
         screenshot.Apply();
-        this.roomImg.sprite = Sprite.Create(screenshot,
+        this.screenshotSprite = Sprite.Create(screenshot,
             new Rect(0, 0, screenshot.width, screenshot.height), new Vector2(0.5f, 0.5f));
+        this.roomImg.sprite = this.screenshotSprite;
     }
 }

@@ -132,6 +132,23 @@ public class MapTests : GameTest
         gen.current = final.room;
         Host.Send(final.room.GetComponentsInChildren<RoomDoorTrigger>()[0].gameObject, "OnTriggerEnter", level.player.GetComponent<Collider>());
         Assert.Single(final.room.GetComponentsInChildren<EnemyCharacter>());
+
+        // a room whose pattern holds no enemy the symbols know is cleared once entered (its entry trigger is the one inside it)
+        Room room = gen.rooms.First(r => r.scheme.pdr != null);
+        gen.current = room;
+        SchematicRoom s = room.scheme;
+        RoomDoorTrigger entry = room.GetComponentsInChildren<RoomDoorTrigger>().Single(t => t.transform.position.x > s.position.x && t.transform.position.x < s.position.x + s.width
+            && t.transform.position.z > s.position.y && t.transform.position.z < s.position.y + s.height);
+        Host.Send(entry.gameObject, "OnTriggerEnter", level.player.GetComponent<Collider>());
+        Assert.True(room.cleared);
+
+        // an instant wall shows at once and says so
+        SceneryObjectController wall = room.GetComponentsInChildren<SceneryObjectController>()[0];
+        bool shown = false;
+        wall.instant = true;
+        wall.ShowObject(1f, 1f, () => shown = true);
+        Host.Step();
+        Assert.True(shown);
     }
 
     [Fact]
@@ -170,6 +187,7 @@ public class MapTests : GameTest
             Paint(editor.wave1Layer, "Peachass", 5, 5);
             Paint(editor.rewardLayer, "Chest", 6, 6);
             Assert.Equal(TileType.Ground, Square(1, 1).myTileStatic.type);
+            editor.currHardInput.text = "";
             editor.SaveRoom();
             string added = string.Join(Environment.NewLine, "/str|10|10|0", "stc|3|4|RuinA", "wav|5|5|Peachass", "rwd|6|6|Chest", "/end", "");
             Assert.Equal(string.Concat(rooms) + added, File.ReadAllText(RoomsFile));

@@ -164,6 +164,7 @@ namespace LevelGeneration
                 if (tries > 5)
                 {
                     seed = seed + 1;
+                    UnityEngine.Random.InitState(seed);
                 }
 
                 GenerateMap();

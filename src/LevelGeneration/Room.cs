@@ -324,6 +324,11 @@ namespace LevelGeneration
 
                     jj++;
                 }
+
+                if (enemies == 0)
+                {
+                    ReportedBack();
+                }
             }
             else
             {
@@ -462,7 +467,7 @@ namespace LevelGeneration
 
         private void CalculateCentroid()
         {
-            centroid = transform.position;
+            centroid = Vector3.zero;
             
             var points = this.GetComponentsInChildren<Transform>();
             

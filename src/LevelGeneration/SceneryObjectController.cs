@@ -43,7 +43,7 @@ namespace LevelGeneration
                 {                    
                     if(instant)
                     {
-                        Render(null);
+                        Render(notify);
                     }
                     else
                     {

@@ -86,9 +86,11 @@ namespace UnityEngine
         {
         }
 
+        public Texture2D texture { get; private set; }
+
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite();
+            return new Sprite { texture = texture };
         }
     }
 }
