@@ -59,6 +59,7 @@ public class ICPowerModifier : MonoBehaviour
         else
         {
             target.button.IdleSprite = target.button.BusySprite = empty;
+            lastPowerId = 0;
         }				
 
         if (GameController.Instance.currentGameState != GameStateType.inGame)

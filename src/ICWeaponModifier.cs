@@ -65,6 +65,7 @@ public class ICWeaponModifier : MonoBehaviour
         else
         {
             target.button.IdleSprite = target.button.BusySprite = empty;
+            lastWeaponId = 0;
         }
 
         if (GameController.Instance.currentGameState != GameStateType.inGame)

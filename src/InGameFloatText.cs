@@ -35,7 +35,7 @@ public class InGameFloatText : MonoBehaviour, IPooledObject
             Invoke("OnObjectDestroy", 1.5f);
         });
 
-        myText.DOKill();
+        myText.rectTransform.DOKill();
         myText.rectTransform.DOLocalMoveY(myText.rectTransform.localPosition.y + 1f, 1.25f);
     }
 

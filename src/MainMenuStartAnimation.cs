@@ -32,6 +32,8 @@ public class MainMenuStartAnimation : MonoBehaviour
         if(Input.GetMouseButton(0) || mainMenu.
             playerActions.MouseFire)
         {
+            mainBack.DOKill();
+            myCanvasGrp.DOKill();
             mainMenu.Started();
 
             gameObject.SetActive(false);

@@ -103,6 +103,8 @@ public class SkinShopEyecoinElement : MonoBehaviour, ISelectHandler, IDeselectHa
 			skinTitle.color = Color.cyan;
 			offerFrameImg.gameObject.SetActive (true);
 			offer.gameObject.SetActive(true);
+			offer.DOKill();
+			offer.localScale = Vector3.one;
 			offer.DOScale(Vector3.one*1.25f, 0.5f)
 				.SetLoops(-1, LoopType.Yoyo);
 		}

@@ -146,7 +146,10 @@ public class SkinUpgradeHud : MonoBehaviour
             default:
 
                 shopPanelList[0].SetActive(true);
-                skinShopElements[0].GetComponent<Button>().Select();
+                if (skinShopElements.Count > 0)
+                {
+                    skinShopElements[0].GetComponent<Button>().Select();
+                }
 
                 break;
             case "EyecoinsTab":
@@ -240,7 +243,10 @@ public class SkinUpgradeHud : MonoBehaviour
             skinShopElements.Add(skinElement);
         }
 
-        skinShopElements[0].GetComponent<Button>().Select();
+        if (skinShopElements.Count > 0)
+        {
+            skinShopElements[0].GetComponent<Button>().Select();
+        }
     }
 
     public void UpdateShopElements()

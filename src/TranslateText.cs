@@ -15,6 +15,11 @@ public class TranslateText : MonoBehaviour
 		ChangeText();
 		LanguageManager.LanguageChanged += ChangeText;		
 	}
+
+	void OnDestroy()
+	{
+		LanguageManager.LanguageChanged -= ChangeText;
+	}
 	
 	void ChangeText()
 	{

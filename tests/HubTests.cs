@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
@@ -145,6 +146,13 @@ public class HubTests : GameTest
         Assert.Equal(3, level.character.currKeys);
         Assert.Equal(500, Load().eyecoinsPremium);
         Assert.Equal(3, Load().keys);
+
+        // an offer shown again pulses once, not once more for every time it was shown
+        coins.isOffer = true;
+        coins.UpdateState();
+        coins.gameObject.SetActive(false);
+        coins.gameObject.SetActive(true);
+        Assert.Equal(1, coins.offer.DOKill());
     }
 
     [Fact]
@@ -173,6 +181,13 @@ public class HubTests : GameTest
         SaveSkinsData rolled = LoadSkins();
         Assert.True(rolled.lastShopGeneration >= now);
         Assert.Equal(Keys(skins), rolled.shopSkins.Select(s => s.id));
+
+        // a shop saved with no skin in it opens empty
+        skins.CloseShop();
+        level.controller.persistenceController.saveSkinsData.shopSkins.Clear();
+        skins.OpenShop();
+        Host.Step();
+        Assert.Empty(Keys(skins));
     }
 
     [Fact]

@@ -102,6 +102,11 @@ public class MenuTests : GameTest
         Assert.True(menu.LeftButtons.gameObject.activeSelf);
         Assert.Equal(0f, menu.LeftButtons.localPosition.x, 2);
         Assert.Equal(456f, menu.RightButton.localPosition.x, 2);
+
+        // the intro's fades do not come back over the settings screen
+        menu.GoSettings();
+        Host.Run(3f);
+        Assert.False(menu.LeftButtons.gameObject.activeSelf);
     }
 
     [Theory]

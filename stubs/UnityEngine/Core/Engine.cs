@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         internal sealed class Messages
         {
-            internal MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate;
+            internal MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDestroy;
         }
 
         sealed class Invocation
@@ -115,6 +115,7 @@ namespace UnityEngine
                     Update = FindMessage(type, "Update"),
                     FixedUpdate = FindMessage(type, "FixedUpdate"),
                     LateUpdate = FindMessage(type, "LateUpdate"),
+                    OnDestroy = FindMessage(type, "OnDestroy"),
                 };
                 messageCache[type] = m;
             }
@@ -475,7 +476,11 @@ namespace UnityEngine
                 {
                     g.destroyed = true;
                     foreach (Component c in g.comps)
+                    {
+                        if (c is MonoBehaviour b && b.awoken)
+                            Call(b, b.msgs.OnDestroy);
                         c.destroyed = true;
+                    }
                 }
             }
             else if (obj is Transform)
