@@ -321,6 +321,7 @@ public class PlayerTests : GameTest
         Use(level, bats);
         Bat bat = Host.Find("BatGang(Clone)").GetComponent<BatGang>().bats[0];
         Assert.True(bat.gameObject.activeSelf);
+        // a launched bat flies at the player
         bat.transform.position = level.player.transform.position + new Vector3(3, 0, 4);
         bat.Launch();
         Host.Run(0.5f);
@@ -333,6 +334,7 @@ public class PlayerTests : GameTest
         Host.Run(1.5f);
         Assert.Equal(100f - 3 * tick, enemy.currentHP, 3);
         Assert.False(level.controller.cameraManager.rainFX.activeSelf);
+        // a second rain of a single tick ends as well
         rain.tickNumber = 1;
         Host.Run(3.5f);
         Use(level, rain);
