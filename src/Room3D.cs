@@ -209,7 +209,7 @@ public class Room3D : MonoBehaviour
     {
         centroid = Vector3.zero;
 
-        // the room and its Content and Triggers holders are left out: only tiles and triggers count
+        //the room and its Content and Triggers holders are left out
         Transform[] ts = this.GetComponentsInChildren<Transform>();
         for (int i = 0; i < ts.Length; i++)
         {
