@@ -59,7 +59,7 @@ public class DialogueManager : MonoBehaviour
         {
             case GameStateType.inGame:
 
-                if (((TwoAxisInputControl)GameController.Instance.player.inputHandler.playerActions.FireMove).WasPressed || ((OneAxisInputControl)GameController.Instance.player.inputHandler.playerActions.Fire).WasPressed)
+                if (GameController.Instance.player.inputHandler.playerActions.FireMove.WasPressed || GameController.Instance.player.inputHandler.playerActions.Fire.WasPressed)
                 {
                     if (GameController.Instance.player.targetManager.interactibleTarget != null)
                     {
@@ -70,7 +70,7 @@ public class DialogueManager : MonoBehaviour
             case GameStateType.inDialog:
                 if (isConfirmActive)
                 {
-                    if(((TwoAxisInputControl)GameController.Instance.player.inputHandler.playerActions.Move).WasPressed && ((TwoAxisInputControl)GameController.Instance.player.inputHandler.playerActions.Move).Y != 0)
+                    if(GameController.Instance.player.inputHandler.playerActions.Move.WasPressed && GameController.Instance.player.inputHandler.playerActions.Move.Y != 0)
                     {
                         ConfirmChangeOption();
                     }
@@ -78,7 +78,7 @@ public class DialogueManager : MonoBehaviour
 
                 if (isDialogueReady)
                 {
-                    if (((TwoAxisInputControl)GameController.Instance.player.inputHandler.playerActions.FireMove).WasPressed || ((OneAxisInputControl)GameController.Instance.player.inputHandler.playerActions.Fire).WasPressed || Input.GetMouseButtonUp(0))
+                    if (GameController.Instance.player.inputHandler.playerActions.FireMove.WasPressed || GameController.Instance.player.inputHandler.playerActions.Fire.WasPressed || Input.GetMouseButtonUp(0))
                     {
                         if (isConfirmActive)
                         {
@@ -93,7 +93,7 @@ public class DialogueManager : MonoBehaviour
 
                 if (isConfirmActive)
                 {
-                    if (((OneAxisInputControl)GameController.Instance.player.inputHandler.playerActions.Power).WasPressed || ((OneAxisInputControl)GameController.Instance.player.inputHandler.playerActions.Escape).WasPressed)
+                    if (GameController.Instance.player.inputHandler.playerActions.Power.WasPressed || GameController.Instance.player.inputHandler.playerActions.Escape.WasPressed)
                     {
                         ConfirmSelectOption(false);
                     }

@@ -33,7 +33,7 @@ public class GameOverMenu : MonoBehaviour
         eyecoinsEarnedText.text = GameController.Instance.player.plCharacter.statsEyecoinsEarned.ToString();        
         if(GameController.Instance.mapGenerator!=null)
         {
-            percCompletedText.text = System.Math.Round(((float)GameController.Instance.mapGenerator.rooms3D.FindAll(item => item.cleared).Count / (float)GameController.Instance.mapGenerator.rooms3D.Count)*100f).ToString() + "%";
+            percCompletedText.text = System.Math.Round(((float)GameController.Instance.mapGenerator.rooms3D.FindAll(item => item.cleared).Count / GameController.Instance.mapGenerator.rooms3D.Count)*100f).ToString() + "%";
         }
         else
         {

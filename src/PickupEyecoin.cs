@@ -30,7 +30,7 @@ public class PickupEyecoin : MonoBehaviour, IPooledObject
             transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.125f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo).SetDelay(lifetime - 3f);
         }
 
-        transform.DOLocalRotate(new Vector3(0, 90, 0f), 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental); ;
+        transform.DOLocalRotate(new Vector3(0, 90, 0f), 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
 
         if (magnet) {
             rb.AddForce(transform.forward * Random.Range(0, 100));

@@ -20,7 +20,7 @@ public class PickupEyecoinPremium : MonoBehaviour, IPooledObject
 
         transform.rotation = Quaternion.Euler(new Vector3(0, Random.Range(0, 360), 0));
 
-        transform.DOLocalRotate(new Vector3(0, 90, 0f), 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental); ;
+        transform.DOLocalRotate(new Vector3(0, 90, 0f), 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
 
         rb.AddForce(transform.forward * Random.Range(0, 100));
 

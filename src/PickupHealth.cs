@@ -19,7 +19,7 @@ public class PickupHealth : MonoBehaviour, IPooledObject
     {
         rb = GetComponent<Rigidbody>();
         transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.125f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo).SetDelay(lifetime - 3f);
-        transform.DOLocalRotate(new Vector3(0, 90, 0f), 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental); ;
+        transform.DOLocalRotate(new Vector3(0, 90, 0f), 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
         rb.AddForce(new Vector3(Random.Range(-1, 2) * Random.Range(0, 100), 0, Random.Range(-1, 2) * Random.Range(0, 100)));
         Invoke("EnablePick", .25f);
         Invoke("TimeupDestroy", lifetime);

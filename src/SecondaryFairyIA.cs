@@ -437,7 +437,7 @@ public class SecondaryFairyIA : MonoBehaviour
         Transform result = null;
         List<Transform> visibles = new List<Transform>();
 
-        int layerMask = 1024;
+        int layerMask = 1 << 10;
         Collider[] colliders = Physics.OverlapSphere(transform.position, distance, layerMask);
         foreach (Collider collider in colliders)
         {

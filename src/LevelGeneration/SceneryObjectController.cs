@@ -68,7 +68,7 @@ namespace LevelGeneration
             UpdateRenderers(true);
             if (this.sceneryType.Equals(SceneryType.Ground))
             {
-                this.transform.DOLocalMoveY(this.transform.position.y + 3, 0.5f / 1).OnComplete(() =>
+                this.transform.DOLocalMoveY(this.transform.position.y + 3, 0.5f).OnComplete(() =>
                 {
                     if(null != notify) notify();
                 });
@@ -82,7 +82,7 @@ namespace LevelGeneration
                 }
                 else
                 {
-                    float duration = 0.75f / 1;
+                    float duration = 0.75f;
                     this.transform.DOLocalMoveY(this.transform.position.y - 5, duration).OnComplete(() =>
                     {
                         this.transform.DOPunchPosition(new Vector3(0, 0.1f, 0), 0.2f, 10)
