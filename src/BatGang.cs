@@ -25,14 +25,14 @@ public class BatGang : MonoBehaviour
                 EndBatGang();
             }
 
-            int currBatDisabled = 0;
+            int aliveBatCount = 0;
             foreach (Bat bat in bats) {
                 if (bat != null) {
-                    currBatDisabled++;
+                    aliveBatCount++;
                 }
             }
 
-            if (currBatDisabled <= 0) {
+            if (aliveBatCount <= 0) {
                 EndBatGang();
             }
             

@@ -206,8 +206,8 @@ public class EnemyCharacter : Character
         }
 
         // WEAPON UPGRADE EXPLODE BONUS
-        var weaponLevel = UpgradesManager.Instance.GetSelectedWeaponUpgradeByType(GameController.Instance.player.plCharacter.currWeapon.weaponType);
-        if(weaponLevel != null && weaponLevel.nameKey == "wpShotgunAttackSpeed")
+        var selectedUpgrade = UpgradesManager.Instance.GetSelectedWeaponUpgradeByType(GameController.Instance.player.plCharacter.currWeapon.weaponType);
+        if(selectedUpgrade != null && selectedUpgrade.nameKey == "wpShotgunAttackSpeed")
         {
             BaseAI baseAi = GetComponent<BaseAI>();
             var enemies = baseAi.GetNearestAllies(4);

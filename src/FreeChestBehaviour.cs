@@ -44,8 +44,8 @@ public class FreeChestBehaviour : IInteractible
         float r = Random.value * 100;
         if (r < 30)
         {
-            int value2 = (GameController.Instance.player.plCharacter.level * Random.Range(1, 5)) / 2;
-            for(int i = 0; i < value2; i++) {
+            int coinCount = (GameController.Instance.player.plCharacter.level * Random.Range(1, 5)) / 2;
+            for(int i = 0; i < coinCount; i++) {
                 PickupEyecoin lt = ObjectPooler.Instance.SpawnFromPool("EyecoinContainer", new Vector3(transform.position.x, GameController.Instance.player.transform.position.y, transform.position.z), transform.rotation).GetComponent<PickupEyecoin>();
                 lt.value = 1;
                 lt.OnObjectSpawn();
@@ -53,8 +53,8 @@ public class FreeChestBehaviour : IInteractible
         }
         else if (r < 35)
         { 
-            int value2 = (GameController.Instance.player.plCharacter.level * Random.Range(1, 5)) / 3;
-            for (int i = 0; i < value2; i++)
+            int coinCount = (GameController.Instance.player.plCharacter.level * Random.Range(1, 5)) / 3;
+            for (int i = 0; i < coinCount; i++)
             {
                 PickupEyecoinPremium lt = ObjectPooler.Instance.SpawnFromPool("EyecoinContainerPremium", new Vector3(transform.position.x, GameController.Instance.player.transform.position.y, transform.position.z), transform.rotation).GetComponent<PickupEyecoinPremium>();
                 lt.value = 1;

@@ -24,8 +24,8 @@ public class PickupUpgrade : MonoBehaviour
         string rewardName = GetReward();
 
         dialogue.sentences[0] = "rewardFound";
-        string rewardName2 = SmartLocalization.LanguageManager.Instance.GetTextValue(dialogue.sentences[0]);
-        dialogue.sentences[0] = rewardName2.Replace("#", rewardName);
+        string rewardFoundText = SmartLocalization.LanguageManager.Instance.GetTextValue(dialogue.sentences[0]);
+        dialogue.sentences[0] = rewardFoundText.Replace("#", rewardName);
 
         dialogue.sentences[1] = "checkUnderworld";
 
@@ -43,24 +43,24 @@ public class PickupUpgrade : MonoBehaviour
     string GetReward()
     {
         string rewardName = string.Empty;
-        float weapW = 50f;
-        float petW = 50f;
+        float upgradeW = 50f;
+        float skinW = 50f;
 
         WeaponUpgrade weap = UpgradesManager.Instance.GetRandomAvailableWeaponUpgrade();
         PetUpgrade pet = UpgradesManager.Instance.GetRandomAvailablePetUpgrade();
         SkinData skin = UpgradesManager.Instance.GetRandomAvailableSkin();
 
         if (weap == null && pet == null) {
-            weapW = 0f;
-            petW = 100f;
+            upgradeW = 0f;
+            skinW = 100f;
         } else if (skin == null) {
-            weapW = 100f;
-            petW = 0f;
+            upgradeW = 100f;
+            skinW = 0f;
         }
 
         float p = Random.value * 100f;
 
-        if (p < weapW) {
+        if (p < upgradeW) {
             if (weap != null && pet != null) {
                 float s = Random.value * 100f;
 
@@ -78,7 +78,7 @@ public class PickupUpgrade : MonoBehaviour
                 pet.blocked = false;
                 rewardName = SmartLocalization.LanguageManager.Instance.GetTextValue("a pet upgrade") + ": <b>" + pet.GetI18nName() + "</b>";
             }
-        } else if (p < (weapW + petW) && skin != null) {
+        } else if (p < (upgradeW + skinW) && skin != null) {
             skin.blocked = false;
             rewardName = SmartLocalization.LanguageManager.Instance.GetTextValue("the skin") + ": <b>" + skin.GetI18nName() + " (" + skin.GetI18nType() + ")</b>";
         }

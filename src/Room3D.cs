@@ -40,7 +40,7 @@ public class Room3D : MonoBehaviour
         rotations.Add(180);
         rotations.Add(270);
 
-        bool exitCreated = false;
+        bool entryCreated = false;
 
         contentGO = new GameObject();
         contentGO.name = "Content";
@@ -63,10 +63,10 @@ public class Room3D : MonoBehaviour
                     Vector2 dVector = new Vector2(x - roomData.position.x, 0);
                     if (Contains(roomData.doorPositions, dVector))
                     {
-                        if (!exitCreated)
+                        if (!entryCreated)
                         {
                             if (roomData.entryPosition != null && V3EqualsV2(roomData.entryPosition.Value, dVector))
-                                exitCreated = CreateEntryTrigger(x, y, 0, 1);
+                                entryCreated = CreateEntryTrigger(x, y, 0, 1);
                         }
 
                         CreateExitTrigger(x, y, 0, 0, CardinalType.South);
@@ -90,10 +90,10 @@ public class Room3D : MonoBehaviour
                     Vector2 dVector = new Vector2(x - roomData.position.x, roomData.height);
                     if (Contains(roomData.doorPositions, dVector))
                     {
-                        if (!exitCreated)
+                        if (!entryCreated)
                         {
                             if (roomData.entryPosition != null && V3EqualsV2(roomData.entryPosition.Value, dVector))
-                                exitCreated = CreateEntryTrigger(x, y, 0, -1);
+                                entryCreated = CreateEntryTrigger(x, y, 0, -1);
                         }
 
                         CreateExitTrigger(x, y, 0, 0, CardinalType.North);
@@ -118,10 +118,10 @@ public class Room3D : MonoBehaviour
                     Vector2 dVector = new Vector2(0, y - roomData.position.y);
                     if (Contains(roomData.doorPositions, dVector))
                     {
-                        if (!exitCreated)
+                        if (!entryCreated)
                         {
                             if (roomData.entryPosition != null && V3EqualsV2(roomData.entryPosition.Value, dVector))
-                                exitCreated = CreateEntryTrigger(x, y, 1, 0);
+                                entryCreated = CreateEntryTrigger(x, y, 1, 0);
                         }
 
                         CreateExitTrigger(x, y, 0, 0, CardinalType.West);
@@ -145,10 +145,10 @@ public class Room3D : MonoBehaviour
                     Vector2 dVector = new Vector2(roomData.width, y - roomData.position.y);
                     if (Contains(roomData.doorPositions, dVector))
                     {
-                        if (!exitCreated)
+                        if (!entryCreated)
                         {
                             if (roomData.entryPosition != null && V3EqualsV2(roomData.entryPosition.Value, dVector))
-                                exitCreated = CreateEntryTrigger(x, y, -1, 0);
+                                entryCreated = CreateEntryTrigger(x, y, -1, 0);
                         }
 
                         CreateExitTrigger(x, y, 0, 0, CardinalType.East);
@@ -226,17 +226,17 @@ public class Room3D : MonoBehaviour
 
     private bool CreateEntryTrigger(float x, float y, float offx, float offy)
     {
-        GameObject exitGO = Instantiate(EnvironmentController.Instance.roomTrigger);
-        bool c = false;
-        if (null != exitGO)
+        GameObject entryGO = Instantiate(EnvironmentController.Instance.roomTrigger);
+        bool created = false;
+        if (null != entryGO)
         {
-            c = true;
-            exitGO.transform.SetParent(triggerGO.transform);
+            created = true;
+            entryGO.transform.SetParent(triggerGO.transform);
 
-            exitGO.transform.position = new Vector3(x - 0.5f + offx, this.transform.position.y, y - 0.5f + offy);
+            entryGO.transform.position = new Vector3(x - 0.5f + offx, this.transform.position.y, y - 0.5f + offy);
 
             //set trigger callback for this room;
-            RoomDoorTrigger t = exitGO.GetComponent<RoomDoorTrigger>();
+            RoomDoorTrigger t = entryGO.GetComponent<RoomDoorTrigger>();
             if (null != t)
             {
                 t.onFire += delegate () {
@@ -247,7 +247,7 @@ public class Room3D : MonoBehaviour
 
                     GenerateElements();
 
-                    Destroy(exitGO);
+                    Destroy(entryGO);
 
                     GameController.Instance.hudManager.mapInfoHud.UpdateRoomStat(enemies, roomData.hardLevel);
                     GameController.Instance.hudManager.mapInfoHud.ShowRoomStat();
@@ -267,7 +267,7 @@ public class Room3D : MonoBehaviour
                 };
             }
         }
-        return c;
+        return created;
     }
 
     private void CreateExitTrigger(float x, float y, float offx, float offy, CardinalType cardinal)

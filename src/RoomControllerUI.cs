@@ -248,12 +248,12 @@ public class RoomControllerUI : MonoBehaviour {
         for (int y = 0; y < h; y++) {
             for (int x = 0; x < w; x++) {
                 TileBase _tile = RoomDatabase.Instance.GetTileByType(TileType.Ground);
-                bool lckd = false;
+                bool isLocked = false;
                 if (y == 0 || x == 0 || y == h - 1 || x == w - 1) {
                     _tile = RoomDatabase.Instance.GetTileByType(TileType.Wall);
                 }
                 if (y <= 1 || x <= 1 || y >= h - 2 || x >= w - 2) {
-                    lckd = true;
+                    isLocked = true;
                 }
 
                 GameObject newSquare = Instantiate(roomSquareUIPrefab.gameObject, myRoomGrid.transform);
@@ -261,7 +261,7 @@ public class RoomControllerUI : MonoBehaviour {
                 sq.myTileStatic = _tile;
                 sq.posX = y;
                 sq.posY = x;
-                sq.locked = lckd;
+                sq.locked = isLocked;
                 sq.roomControllerUI = this;
                 sq.UpdateState();
                 currRoom.Add(sq);
@@ -499,7 +499,7 @@ public class RoomControllerUI : MonoBehaviour {
             myRoomGrid.constraintCount = h;
         }
 
-        List<RoomSquareUI> originRoom = new List<RoomSquareUI>();
+        List<RoomSquareUI> resizedRoom = new List<RoomSquareUI>();
 
         for (int x = 0; x < h; x++) {
             for (int y = 0; y < w; y++) {
@@ -523,7 +523,7 @@ public class RoomControllerUI : MonoBehaviour {
                 sq.locked = false;
                 sq.roomControllerUI = this;
                 sq.UpdateState();
-                originRoom.Add(sq);
+                resizedRoom.Add(sq);
             }
         }
 
@@ -531,7 +531,7 @@ public class RoomControllerUI : MonoBehaviour {
             Destroy(rm.gameObject);
         }
         currRoom.Clear();
-        currRoom = originRoom;
+        currRoom = resizedRoom;
         foreach(RoomSquareUI rs in currRoom) {
             if (rs.posX == 1 || rs.posY == 1 || rs.posX == h - 2 || rs.posY == w - 2) {
                 rs.myTileStatic = RoomDatabase.Instance.GetTileByType(TileType.Ground);

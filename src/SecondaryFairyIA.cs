@@ -217,8 +217,8 @@ public class SecondaryFairyIA : MonoBehaviour
             
         if (this.isActive)
         {
-            SkinData selectedPet = UpgradesManager.Instance.GetSelectedSkinByType(SkinType.Pet);
-            if (selectedPet != null && !selectedPet.nameKey.Equals("petNormal"))
+            SkinData skin = UpgradesManager.Instance.GetSelectedSkinByType(SkinType.Pet);
+            if (skin != null && !skin.nameKey.Equals("petNormal"))
             {
                 // desactivate all aspects
                 foreach (GameObject o in this.pets)
@@ -226,7 +226,7 @@ public class SecondaryFairyIA : MonoBehaviour
                     o.SetActive(false);
                 }
 
-                switch (selectedPet.nameKey)
+                switch (skin.nameKey)
                 {
                     case "petParrot": {
                             if (pet == PetType.Cherry)

@@ -131,25 +131,25 @@ public class SkinShopSpecialWindow : MonoBehaviour {
 	private string GetReward() {
 		string finalText = string.Empty;
 
-		float weaponPersent = 50;
-		float petPersent = 50;
+		float upgradePersent = 50;
+		float skinPersent = 50;
 
 		WeaponUpgrade weaponUpgrade = UpgradesManager.Instance.GetRandomAvailableWeaponUpgrade ();
 		PetUpgrade petUpgrade = UpgradesManager.Instance.GetRandomAvailablePetUpgrade ();
 		SkinData skin = UpgradesManager.Instance.GetRandomAvailableSkin ();
 
 		if (weaponUpgrade == null && petUpgrade == null) {
-			weaponPersent = 0;
-			petPersent = 100;
+			upgradePersent = 0;
+			skinPersent = 100;
 		} else if (skin == null) {
-			weaponPersent = 100;
-			petPersent = 0;
+			upgradePersent = 100;
+			skinPersent = 0;
 		}
 
 		//Randomotizzo un numero percentuale
 		float persent = UnityEngine.Random.value * 100;
 		//Se è minore della percentuale di trovare una upgrade allora provo a trovare un'upgrade disponibile (se ce n'è disponibile)
-		if (persent < weaponPersent) {
+		if (persent < upgradePersent) {
 			if (weaponUpgrade != null && petUpgrade != null) {
 				float secondPersent = UnityEngine.Random.value * 100;
 				if (secondPersent > 50) {
@@ -166,7 +166,7 @@ public class SkinShopSpecialWindow : MonoBehaviour {
 				petUpgrade.blocked = false;
 				finalText = LanguageManager.Instance.GetTextValue ("a pet upgrade") + ": <b>" + petUpgrade.GetI18nName () + "</b>";
 			}
-		} else if (persent < (weaponPersent + petPersent) && skin != null) {
+		} else if (persent < (upgradePersent + skinPersent) && skin != null) {
 			skin.blocked = false;
 			finalText = LanguageManager.Instance.GetTextValue ("the skin") + ": <b>" + skin.GetI18nName () + " (" + skin.GetI18nType () + ")</b>";
 		}

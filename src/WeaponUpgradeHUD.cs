@@ -77,9 +77,9 @@ public class WeaponUpgradeHud : MonoBehaviour
 
     public void UpdateUpgradesStates()
     {
-        foreach (var skinUI in weaponUpgradesUI)
+        foreach (var blockUI in weaponUpgradesUI)
         {
-            skinUI.UpdateUI();
+            blockUI.UpdateUI();
         }
     }
 
@@ -105,9 +105,9 @@ public class WeaponUpgradeHud : MonoBehaviour
     {
         selectedUpgrade = null;
 
-        foreach (var skinUI in weaponUpgradesUI)
+        foreach (var blockUI in weaponUpgradesUI)
         {
-            skinUI.SetSelected(false);
+            blockUI.SetSelected(false);
         }
     }
 
