@@ -3,7 +3,6 @@ using UnityEngine;
 public class ExplosionBullet : IBullet, IPooledObject
 {
     public string explosionTagName;
-    private string finalExplosionTagName;
 
     private Rigidbody rb;
 

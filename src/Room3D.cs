@@ -214,7 +214,7 @@ public class Room3D : MonoBehaviour
         for (int i = 0; i < ts.Length; i++)
         {
             if (ts[i] != transform && ts[i].parent != transform)
-                centroid += ts[i].transform.position;
+                centroid += ts[i].position;
         }
         centroid /= ts.Length - 3;
     }

@@ -71,8 +71,7 @@ public class RoomControllerUI : MonoBehaviour {
                 }
                 if (str.StartsWith("/")) {
                     if (currRmString != null) {
-                        string newRoom = ExportRoom(currRmString.ToArray(), hardLvl);
-                        exportText += newRoom;
+                        exportText += ExportRoom(currRmString.ToArray(), hardLvl);
                     }
                     currRmString = new List<string>();
                     count++;
@@ -84,8 +83,7 @@ public class RoomControllerUI : MonoBehaviour {
                 }
             }
             if (currRmString != null) {
-                string newRoom = ExportRoom(currRmString.ToArray(), hardLvl);
-                exportText += newRoom;
+                exportText += ExportRoom(currRmString.ToArray(), hardLvl);
             }
         }
         Debug.Log(count + " rooms from old format" + Environment.NewLine + exportText);
@@ -96,8 +94,7 @@ public class RoomControllerUI : MonoBehaviour {
             hardLvl--;
         int height = room.Length;
         int width = room[0].Length;
-        string newRoom = null;
-        newRoom = "/str|" + (width + 2) + "|" + (height + 2) + "|" + hardLvl + Environment.NewLine;
+        string newRoom = "/str|" + (width + 2) + "|" + (height + 2) + "|" + hardLvl + Environment.NewLine;
         int posX = 1;
         int posY = 1;
         foreach (string str in room) {

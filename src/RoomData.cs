@@ -87,9 +87,7 @@ public class RoomData
 
     public string GetRawString()
     {
-        string raw = null;
-
-        raw = "/str|" + width + "|" + height + "|" + hardLevel + Environment.NewLine;
+        string raw = "/str|" + width + "|" + height + "|" + hardLevel + Environment.NewLine;
 
         foreach (TileData t in staticTiles)
         {
@@ -129,16 +127,16 @@ public class RoomData
         switch (cardinal)
         {
             case CardinalType.South:
-                r = new Vector3(UnityEngine.Random.Range(2, width - 2), 0, 1);
+                r = new Vector3(UnityEngine.Random.Range(2, width - 2), 0, (int)cardinal);
                 break;
             case CardinalType.North:
-                r = new Vector3(UnityEngine.Random.Range(2, width - 2), height, 2);
+                r = new Vector3(UnityEngine.Random.Range(2, width - 2), height, (int)cardinal);
                 break;
             case CardinalType.West:
-                r = new Vector3(0, UnityEngine.Random.Range(2, height - 2), 3);
+                r = new Vector3(0, UnityEngine.Random.Range(2, height - 2), (int)cardinal);
                 break;
             case CardinalType.East:
-                r = new Vector3(width, UnityEngine.Random.Range(2, height - 2), 4);
+                r = new Vector3(width, UnityEngine.Random.Range(2, height - 2), (int)cardinal);
                 break;
             default:
                 r = Vector3.zero;

@@ -18,8 +18,6 @@ public class TileData
 
     public string GetRawString()
     {
-        string raw = null;
-
         string lType = null;
         switch (layerType)
         {
@@ -37,8 +35,6 @@ public class TileData
                 break;
         }
 
-        raw = lType + "|" + posX + "|" + posY + "|" + myTile.nameKey + Environment.NewLine;
-
-        return raw;
+        return lType + "|" + posX + "|" + posY + "|" + myTile.nameKey + Environment.NewLine;
     }
 }

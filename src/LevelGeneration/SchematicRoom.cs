@@ -56,13 +56,13 @@ namespace LevelGeneration
             switch (cardinal)
             {
                 case CardinalType.South:
-                    return new Vector3(UnityEngine.Random.Range(blockSize, ((width - blockSize) / blockSize))*blockSize+1, 0, 1);
+                    return new Vector3(UnityEngine.Random.Range(blockSize, ((width - blockSize) / blockSize))*blockSize+1, 0, (int)cardinal);
                 case CardinalType.North:
-                    return new Vector3(UnityEngine.Random.Range(blockSize, ((width - blockSize) / blockSize))*blockSize+1, height, 2);
+                    return new Vector3(UnityEngine.Random.Range(blockSize, ((width - blockSize) / blockSize))*blockSize+1, height, (int)cardinal);
                 case CardinalType.West:
-                    return new Vector3(0, UnityEngine.Random.Range(blockSize, ((height - blockSize) / blockSize))*blockSize+1, 3);
+                    return new Vector3(0, UnityEngine.Random.Range(blockSize, ((height - blockSize) / blockSize))*blockSize+1, (int)cardinal);
                 case CardinalType.East:
-                    return new Vector3(width, UnityEngine.Random.Range(blockSize, ((height - blockSize) / blockSize))*blockSize+1, 4);
+                    return new Vector3(width, UnityEngine.Random.Range(blockSize, ((height - blockSize) / blockSize))*blockSize+1, (int)cardinal);
             }
 
             return Vector3.zero;
